@@ -1,0 +1,70 @@
+using Assets.Scripts.Client.Common.User;
+
+using UnityEngine;
+
+namespace SellaRo.Assets.Scripts.Client.UI.Controls.MarketPlace
+{
+    using Assets.SmartLocalization.Scripts.uGUI;
+
+    using SellaRo.Assets.Scripts.Common;
+    using SellaRo.Assets.Scripts.Client.InGamePurchase;
+
+    using TMPro;
+
+    using UnityEngine.UI;
+
+    public class AdRemovalBundlePanel : MarketPlaceProductPanel
+    {
+        public Button WholeAreaButton;
+
+        public TMP_Text PriceText;
+
+        public LocalizedTmpText OriginalPriceText;
+
+        private const float OriginalValue = 2;
+        private void Awake()
+        {
+            this.WholeAreaButton.onClick.AddListener(this.OnButtonBuyClicked);
+        }
+
+        private void OnButtonBuyClicked()
+        {
+            this.FireBuyButtonClickedEvent();
+        }
+
+        public override void Setup(IMarketPlaceProduct product)
+        {
+            this.Product = product;
+            this.PriceText.text = this.Product.ProductPrice;
+            var firstDigitIndex = MarketPlaceCommon.GetFirstDigitIndex(this.Product.ProductPrice);
+            if (firstDigitIndex == -1)
+            {
+                this.OriginalPriceText.gameObject.SetActive(false);
+                return;
+            }
+
+            var priceValue = MarketPlaceCommon.GetPrice(product);
+            // Struck-out price is twice the price, rounded down, plus .99. For example, 4.99 gives
+            // floor(9.98) + 0.99 = 9.99.
+            var originalPrice = Mathf.Floor(priceValue * OriginalValue) + 0.99f;
+            this.OriginalPriceText.gameObject.SetActive(true);
+            // Reuses the price's leading currency symbol, so "$4.99" gives "$9.99".
+            this.OriginalPriceText.Parameters = new object[] { this.Product.ProductPrice.Substring(0, firstDigitIndex) + originalPrice.ToString("F2") };
+            this.OriginalPriceText.TextKey = "UI.Common.OldPrice";
+        }
+
+        /// <summary>
+        /// On iPhone the panel removes itself once the flag is set, even if it was set elsewhere
+        /// after the panel opened.
+        /// </summary>
+        void Update()
+        {
+            // We use the AdRemoved to indicate the AdPlusStamina status.
+            if (Application.platform == RuntimePlatform.IPhonePlayer
+                && ClientUserDataManager.Instance.UserData.AdRemoved)
+            {
+                Destroy(this.gameObject);
+            }
+        }
+    }
+}
