@@ -32,7 +32,7 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens
     /// with the user data events, and keeps the nav toggles, the scroll view and the sub-panels'
     /// focus flags aligned by index.
     /// </summary>
-    public class MainScreen : ScreenLogic
+    public partial class MainScreen : ScreenLogic
     {
         /// <summary>
         /// Static so it can be set before this screen is created; Start hands it to the scroll view

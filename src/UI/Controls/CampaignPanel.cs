@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+using Assets.Scripts.Client.Common.User;
+using Common.Assets.Scripts.Common;
+using SellaRo.Assets.Scripts.Client.Common;
+using SellaRo.Assets.Scripts.Client.UI.Screens;
+using Scripts.Client.Common;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace SellaRo.Assets.Scripts.Client.UI.Controls
+{
+    /// <summary>
+    /// The campaign map tab. It shows the level buttons of one area; a level is open when the
+    /// user's campaign has reached it.
+    /// </summary>
+    public class CampaignPanel : MainScreen.SubPanel
+    {
+        public enum StartUpPosition
+        {
+            Bottom
+        }
+
+        public ScrollRect MapScrollRect;
+        public GameObject LevelButtonsParent;
+
+        public GlobalCommon.CampaignRace CurrentArea { get; private set; }
+
+        private readonly List<GameObject> _levelButtons = new List<GameObject>();
+
+        private void Start()
+        {
+            SwitchToArea(ClientUserDataManager.Instance.UserData.Campaign.Race, StartUpPosition.Bottom);
+        }
+
+        public override void GettingFocus()
+        {
+        }
+
+        public override void LostFocus()
+        {
+        }
+
+        /// <summary>Replaces the level buttons with those of the area and scrolls the map to its bottom.</summary>
+        public void SwitchToArea(GlobalCommon.CampaignRace area, StartUpPosition pos)
+        {
+            foreach (var button in _levelButtons)
+            {
+                Destroy(button);
+            }
+            _levelButtons.Clear();
+            CurrentArea = area;
+
+            var campaign = ClientUserDataManager.Instance.UserData.Campaign;
+            for (int order = 1; order <= GamePlayConfigManager.Instance.GetLevelCount(area); order++)
+            {
+                var levelButton = ResourceManager.InstantiateRectTransformPrefab("Menu", "Screens/MainScreen/CampaignLevelItem", LevelButtonsParent, Vector2.zero);
+                levelButton.name = "Level " + order;
+                var anchor = levelButton.GetComponent<CampaignLevelAnchor>();
+                anchor.Area = area;
+                anchor.LevelOrder = order;
+                levelButton.GetComponent<Button>().interactable = area < campaign.Race || area == campaign.Race && order <= campaign.LevelOrder;
+                _levelButtons.Add(levelButton.gameObject);
+            }
+
+            MapScrollRect.verticalNormalizedPosition = 0;
+        }
+    }
+}
