@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Client.Common;
 using Assets.Scripts.Client.Common.User;
-using Common.Assets.Scripts.Common.GlobalCommon;
+using static Common.Assets.Scripts.Common.GlobalCommon;
 using SellaRo.Assets.Scripts.Common;
 using SellaRo.Assets.Scripts.Common.HttpMessages;
 using SellaRo.Assets.Scripts.Common.User;

@@ -6,7 +6,7 @@ using Assets.Scripts.Client.Audio;
 using Assets.Scripts.Client.Common;
 using Assets.Scripts.Client.Common.Helpers;
 using Assets.Scripts.Client.Common.User;
-using Common.Assets.Scripts.Common.GlobalCommon;
+using static Common.Assets.Scripts.Common.GlobalCommon;
 using SellaRo.Assets.Scripts.Client.Audio;
 using SellaRo.Assets.Scripts.Client.Common.App42Cloud;
 using SellaRo.Assets.Scripts.Client.GamePlay.PendingActions;
@@ -315,11 +315,11 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens
 
         /// <summary>
         /// The campaign intro replaces the main screen only on the very first launch of a player
-        /// still at Mankind level 1.
+        /// still at Area1 level 1.
         /// </summary>
         IEnumerator StartGame()
         {
-            if (FirstTimeEver() && ClientUserDataManager.Instance.UserData.Campaign.Race == CampaignRace.Mankind
+            if (FirstTimeEver() && ClientUserDataManager.Instance.UserData.Campaign.Race == CampaignRace.Area1
                     && ClientUserDataManager.Instance.UserData.Campaign.LevelOrder == 1)
             {
                 yield return StartCoroutine(ScreenStack.Instance.PushScreenNew<CampaignIntroductionScreen>("Screens/CampaignIntroductionScreen/Screen",

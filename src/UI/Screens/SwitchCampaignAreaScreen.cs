@@ -4,7 +4,7 @@ using System.Linq;
 using Assets.Scripts.Client.Common;
 using Assets.Scripts.Client.Common.User;
 using Assets.Scripts.Client.UI.BasicControls;
-using Common.Assets.Scripts.Common.GlobalCommon;
+using static Common.Assets.Scripts.Common.GlobalCommon;
 using SellaRo.Assets.Scripts.Client.Audio;
 using SellaRo.Assets.Scripts.Client.UI.Controls;
 using Scripts.Client.Common;

@@ -2,7 +2,7 @@ using System;
 using SellaRo.Assets.Scripts.Client.GamePlay;
 using SellaRo.Assets.Scripts.Client.UI.BasicControls;
 using SellaRo.Assets.Scripts.Common;
-using Common.Assets.Scripts.Common.GlobalCommon;
+using static Common.Assets.Scripts.Common.GlobalCommon;
 using Scripts.Client.GamePlay;
 using Scripts.Client.UI.BasicControls;
 using Assets.Scripts.Client.Common.User;

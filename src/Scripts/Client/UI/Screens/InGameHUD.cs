@@ -26,7 +26,7 @@ using Assets.Scripts.Client.GamePlay;
 using Assets.Scripts.Client.GamePlay.Abilities;
 using Assets.Scripts.Client.GamePlay.Abilities.UnitBuffs;
 using Scripts.Client.UI.BasicControls;
-using Common.Assets.Scripts.Common.GlobalCommon;
+using static Common.Assets.Scripts.Common.GlobalCommon;
 using Assets.Scripts.Client.UI.Screens.InGameHUD;
 using Assets.Scripts.Client.GamePlay.Abilities.UnitBuffs.BattleFormationBuffs;
 using Assets.Scripts.Client.GamePlay.Configs;

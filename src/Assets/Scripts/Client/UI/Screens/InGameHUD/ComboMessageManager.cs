@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Scripts.Client.GamePlay;
 using Scripts.Client.Common;
-using Common.Assets.Scripts.Common.GlobalCommon;
+using static Common.Assets.Scripts.Common.GlobalCommon;
 using System.Linq;
 using TMPro;
 

@@ -1,0 +1,9 @@
+namespace Common.Assets.Scripts.Common
+{
+    public enum HeroTier
+    {
+        Common,
+        Brass,
+        Legendary,
+    }
+}
