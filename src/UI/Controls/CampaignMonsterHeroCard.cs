@@ -1,4 +1,4 @@
-using Assets.Scripts.Client.GamePlay.Configs;
+using SellaRo.Assets.Scripts.Common.Configs;
 using SellaRo.Assets.Scripts.Client.UI.Common;
 using UnityEngine;
 using UnityEngine.UI;

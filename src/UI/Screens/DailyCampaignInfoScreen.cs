@@ -1,6 +1,5 @@
-using Assets.Scripts.Client.GamePlay.Configs;
+using GamePlayConfigManager = SellaRo.Assets.Scripts.Client.Common.GamePlayConfigManager;
 using Common.Assets.Scripts.Common;
-using SellaRo.Assets.Scripts.Client.GamePlay.Configs;
 using SellaRo.Assets.Scripts.Client.UI.BasicControls;
 using SellaRo.Assets.Scripts.Client.UI.Controls.DailyBonus;
 using SellaRo.Assets.Scripts.Common;

@@ -1,6 +1,6 @@
 using SellaRo.Assets.Scripts.Client.UI.BasicControls;
 using SellaRo.Assets.Scripts.Client.UI.Controls.Leaderboard;
-using SellaRo.Assets.Scripts.Common.LeaderboardRewards;
+using static SellaRo.Assets.Scripts.Common.LeaderboardRewards;
 using Scripts.Client.UI.BasicControls;
 using System.Linq;
 using UnityEngine;

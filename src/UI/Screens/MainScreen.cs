@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Client.Common.User;
 using Assets.Scripts.Client.Common;
-using Assets.Scripts.Client.GamePlay.Configs;
+using GamePlayConfigManager = SellaRo.Assets.Scripts.Client.Common.GamePlayConfigManager;
 using Assets.Scripts.Client.UI.BasicControls;
 using Assets.Scripts.Client.UI.Common;
 using Assets.Scripts.Client.UI.Screens;

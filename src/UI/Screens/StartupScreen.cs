@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.Client.GamePlay.Configs;
 using AssetBundles;
 using Assets.Scripts.Client.Audio;
 using Assets.Scripts.Client.Common;
@@ -19,7 +18,7 @@ using Scripts.Client.GamePlay.Hero;
 using Scripts.Client.UI.BasicControls;
 using Scripts.Client.UI.Common;
 using UnityEngine;
-using GamePlayConfigManager = Assets.Scripts.Client.GamePlay.Configs.GamePlayConfigManager;
+using GamePlayConfigManager = SellaRo.Assets.Scripts.Client.Common.GamePlayConfigManager;
 
 namespace SellaRo.Assets.Scripts.Client.UI.Screens
 {

@@ -90,7 +90,7 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens.InGameHUD
             {
                 bool isActiveStage = ClientUserDataManager.Instance.UserData.Campaign.Race == GamePlayContext.CurrentFightRace
                                      && ClientUserDataManager.Instance.UserData.Campaign.LevelOrder == GamePlayContext.CurrentFightLevelOrder;
-                int totalLevelOrder = global::Assets.Scripts.Client.GamePlay.Configs.GamePlayConfigManager.Instance.GetTotalLevelOrder(GamePlayContext.CurrentFightRace, GamePlayContext.CurrentFightLevelOrder);
+                int totalLevelOrder = global::SellaRo.Assets.Scripts.Client.Common.GamePlayConfigManager.Instance.GetTotalLevelOrder(GamePlayContext.CurrentFightRace, GamePlayContext.CurrentFightLevelOrder);
                 AnalyticsEventHelper.LevelQuit(GamePlayContext.CurrentFightRace, totalLevelOrder, isActiveStage);
             }
         }

@@ -29,7 +29,7 @@ using Scripts.Client.UI.BasicControls;
 using static Common.Assets.Scripts.Common.GlobalCommon;
 using Assets.Scripts.Client.UI.Screens.InGameHUD;
 using Assets.Scripts.Client.GamePlay.Abilities.UnitBuffs.BattleFormationBuffs;
-using Assets.Scripts.Client.GamePlay.Configs;
+using GamePlayConfigManager = SellaRo.Assets.Scripts.Client.Common.GamePlayConfigManager;
 using Assets.SmartLocalization.Scripts.uGUI;
 
 namespace Scripts.Client.UI.Screens

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 
@@ -13,7 +14,34 @@ namespace SellaRo.Assets.Scripts.Common
         public static void DestroyAllChildren(this GameObject go)
         {
             foreach (var child in go.transform.Cast<Transform>().ToList())
-                Object.Destroy(child.gameObject);
+                UnityEngine.Object.Destroy(child.gameObject);
+        }
+   
+        public static DateTime StartOfDay(this DateTime time)
+        {
+            return time.Date;
+        }
+
+        /// <summary>
+        /// The rank band shown for a tier, e.g. "4-10".
+        /// </summary>
+        public static string ToString(LeaderboardRewards.LeaderboardRewardTier tier)
+        {
+            switch (tier)
+            {
+                case LeaderboardRewards.LeaderboardRewardTier.First:
+                    return "1";
+                case LeaderboardRewards.LeaderboardRewardTier.Second:
+                    return "2";
+                case LeaderboardRewards.LeaderboardRewardTier.Third:
+                    return "3";
+                case LeaderboardRewards.LeaderboardRewardTier.Top10:
+                    return "4-10";
+                case LeaderboardRewards.LeaderboardRewardTier.Top50:
+                    return "11-50";
+                default:
+                    return "51-100";
+            }
         }
     }
 }
