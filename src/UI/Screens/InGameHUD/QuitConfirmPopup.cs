@@ -2,7 +2,7 @@ using System;
 using SellaRo.Assets.Scripts.Client.GamePlay;
 using SellaRo.Assets.Scripts.Client.UI.BasicControls;
 using SellaRo.Assets.Scripts.Common;
-using Common.Assets.Scripts.Common.GlobalCommon;
+using static Common.Assets.Scripts.Common.GlobalCommon;
 using Scripts.Client.GamePlay;
 using Scripts.Client.UI.BasicControls;
 using Assets.Scripts.Client.Common.User;
@@ -90,7 +90,7 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens.InGameHUD
             {
                 bool isActiveStage = ClientUserDataManager.Instance.UserData.Campaign.Race == GamePlayContext.CurrentFightRace
                                      && ClientUserDataManager.Instance.UserData.Campaign.LevelOrder == GamePlayContext.CurrentFightLevelOrder;
-                int totalLevelOrder = global::Assets.Scripts.Client.GamePlay.Configs.GamePlayConfigManager.Instance.GetTotalLevelOrder(GamePlayContext.CurrentFightRace, GamePlayContext.CurrentFightLevelOrder);
+                int totalLevelOrder = global::SellaRo.Assets.Scripts.Client.Common.GamePlayConfigManager.Instance.GetTotalLevelOrder(GamePlayContext.CurrentFightRace, GamePlayContext.CurrentFightLevelOrder);
                 AnalyticsEventHelper.LevelQuit(GamePlayContext.CurrentFightRace, totalLevelOrder, isActiveStage);
             }
         }
