@@ -3,7 +3,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
+using SellaRo.Assets.Scripts.Client.Common;
 using SellaRo.Assets.Scripts.Client.SceneStartup;
 using TMPro;
 using UnityEngine;
@@ -19,7 +22,10 @@ public static class Program
         var root = FindRoot();
         Application.dataPath = Path.Combine(root, "src", "Assets");
         PlayerPrefs.FilePath = Path.Combine(root, "example", "PlayerPrefs.json");
-        using var server = GameServer.Start(root);
+        var serverUrl = "http://127.0.0.1:" + FreePort() + "/";
+        using var server = new GameServer.Server(serverUrl);
+        server.Start();
+        MyRemoteSettings.ServerUrl = serverUrl;
         SceneManager.sceneLoaded += (scene, mode) =>
         {
             if (scene.name == "TitleScene") new GameObject("TitleSceneStartup").AddComponent<TitleSceneStartup>();
@@ -44,6 +50,15 @@ public static class Program
             }
             Frames(1);
         }
+    }
+
+    static int FreePort()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
     }
 
     static string FindRoot()

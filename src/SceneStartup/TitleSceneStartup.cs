@@ -5,7 +5,6 @@ using SellaRo.Assets.Scripts.Client.Common;
 using SellaRo.Assets.Scripts.Client.Common.Helpers;
 using SellaRo.Assets.Scripts.Client.Common.User;
 using SellaRo.Assets.Scripts.Client.UI.Screens;
-using SellaRo.Assets.Scripts.Common;
 using Scripts.Client.UI.BasicControls;
 using UnityEngine;
 
@@ -38,7 +37,6 @@ namespace SellaRo.Assets.Scripts.Client.SceneStartup
         private static void CreatePersistentObjects()
         {
             Create<ClientUserDataManager>();
-            Create<InGameDebugManager>();
             Create<ScreenStack>();
             Create<SFXPlayer>();
             Create<MusicTrackPlayer>();
