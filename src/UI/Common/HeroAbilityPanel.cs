@@ -3,12 +3,15 @@ using Common.Assets.Scripts.Common;
 using SellaRo.Assets.Scripts.Common.User;
 using Scripts.Client.GamePlay.Hero;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace SellaRo.Assets.Scripts.Client.UI.Common
 {
     /// <summary>One ability slot of a hero card.</summary>
     public class HeroAbilityPanel : MonoBehaviour
     {
+        public Button EntirePanelButton;
+
         /// <summary>
         /// True when the slot has a next level and the hero's level and the user's Mythril meet its
         /// requirements, as UpgradeHeroAbilityPopup checks them.

@@ -4,7 +4,7 @@ using SellaRo.Assets.Scripts.Client.InGamePurchase;
 using SellaRo.Assets.Scripts.Client.UI.BasicControls;
 using SellaRo.Assets.Scripts.Client.UI.Controls.MarketPlace;
 using SellaRo.Assets.Scripts.Client.UI.Screens;
-using SellaRo.Assets.Scripts.Client.UI.Screens.MainScreen;
+using static SellaRo.Assets.Scripts.Client.UI.Screens.MainScreen;
 using SellaRo.Assets.Scripts.Common;
 using SellaRo.Assets.Scripts.Common.ClientRewards;
 using SellaRo.Assets.Scripts.Common.HttpMessages;

@@ -11,7 +11,7 @@ using SellaRo.Assets.Scripts.Client.GamePlay.PendingActions;
 using SellaRo.Assets.Scripts.Client.UI.BasicControls;
 using SellaRo.Assets.Scripts.Client.UI.Controls.Leaderboard;
 using SellaRo.Assets.Scripts.Client.UI.Screens;
-using SellaRo.Assets.Scripts.Client.UI.Screens.MainScreen;
+using static SellaRo.Assets.Scripts.Client.UI.Screens.MainScreen;
 using SellaRo.Assets.Scripts.Common;
 using Scripts.Client.Common;
 using Scripts.Client.UI.BasicControls;

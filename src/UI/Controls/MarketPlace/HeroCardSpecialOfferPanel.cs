@@ -15,7 +15,6 @@ using Scripts.Client.UI.Screens;
 using Assets.Scripts.Client.Common;
 using Assets.Scripts.Client.Common.User;
 using Scripts.Client.GamePlay.Hero;
-using Scripts.Client.UI.Screens.HeroCardAcquisitionScreen;
 
 using Common.Assets.Scripts.Common;
 
@@ -23,7 +22,6 @@ using SellaRo.Assets.Scripts.Common;
 using SellaRo.Assets.Scripts.Common.Hero;
 using SellaRo.Assets.Scripts.Common.HttpMessages;
 
-using Scripts.Client.UI.Controls;
 
 using TMPro;
 

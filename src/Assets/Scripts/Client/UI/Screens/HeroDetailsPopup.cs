@@ -1,0 +1,38 @@
+using SellaRo.Assets.Scripts.Client.UI.BasicControls;
+using SellaRo.Assets.Scripts.Common.User;
+using Scripts.Client.UI.BasicControls;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Assets.Scripts.Client.UI.Screens
+{
+    /// <summary>
+    /// A hero card's details, with its ability panels under AbilityPanelParent. HeroData (and
+    /// Undiscovered, for a card the user does not own) is set before it starts.
+    /// </summary>
+    public class HeroDetailsPopup : EscapableScreen
+    {
+        public GameObject AbilityPanelParent;
+        public GameObject UndiscoveredOverlay;
+        public Button LevelUpButton;
+        public Button UpgradeTierButton;
+        public Button ButtonClose;
+
+        public HeroData HeroData;
+        public bool Undiscovered;
+        public bool HideUndiscoveredOverlay;
+
+        protected override void OnAfterFadein()
+        {
+            CanEscape = true;
+        }
+
+        private void Start()
+        {
+            ButtonClose.onClick.AddListener(() => ScreenStack.Instance.RemoveScreen(this));
+            UndiscoveredOverlay.SetActive(Undiscovered && !HideUndiscoveredOverlay);
+            LevelUpButton.gameObject.SetActive(!Undiscovered);
+            UpgradeTierButton.gameObject.SetActive(!Undiscovered);
+        }
+    }
+}
