@@ -37,7 +37,6 @@ namespace SellaRo.Assets.Scripts.Client.SceneStartup
         private static void CreatePersistentObjects()
         {
             Create<ClientUserDataManager>();
-            Create<ScreenStack>();
             Create<SFXPlayer>();
             Create<MusicTrackPlayer>();
             Create<TutorialManager>();

@@ -1,7 +1,6 @@
 using Assets.App42;
 using Assets.Scripts.Client.Common.App42Cloud;
 using Assets.Scripts.Client.Common.User;
-using Assets.Scripts.Client.UI.Controls.Leaderboard;
 using Assets.SmartLocalization.Scripts.uGUI;
 using com.shephertz.app42.paas.sdk.csharp;
 using com.shephertz.app42.paas.sdk.csharp.game;

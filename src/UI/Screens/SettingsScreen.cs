@@ -16,7 +16,6 @@ using SellaRo.Assets.Scripts.Common;
 using Common.Assets.Scripts.Common.HttpMessages;
 using SellaRo.Assets.Scripts.Common.HttpMessages;
 using System.Collections.Generic;
-using SellaRo.Assets.Scripts.Client.GamePlay.PendingActions.MemberCommands;
 using SellaRo.Assets.Scripts.Client.SceneStartup;
 using SellaRo.Assets.Scripts.Client.InGamePurchase;
 using GooglePlayGames;

@@ -1,7 +1,6 @@
 using Assets.Scripts.Client.Common;
 using Assets.Scripts.Client.UI;
 using SellaRo.Assets.Scripts.Client.UI.Common;
-using Assets.Scripts.Client.UI.Screens.MainScreen;
 using Assets.SmartLocalization.Scripts.uGUI;
 using SellaRo.Assets.Scripts.Client.InGamePurchase;
 using SellaRo.Assets.Scripts.Common;
