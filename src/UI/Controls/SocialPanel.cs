@@ -4,6 +4,7 @@ using Assets.Scripts.Client.Common.User;
 using Assets.SmartLocalization.Scripts.uGUI;
 using com.shephertz.app42.paas.sdk.csharp;
 using com.shephertz.app42.paas.sdk.csharp.game;
+using Common.Assets.Scripts.Common;
 using static Common.Assets.Scripts.Common.GlobalCommon;
 using SellaRo.Assets.Scripts.Client.Common.App42Cloud;
 using SellaRo.Assets.Scripts.Client.GamePlay.PendingActions;

@@ -13,10 +13,8 @@ using SellaRo.Assets.Scripts.Common;
 using SellaRo.Assets.Scripts.Common.ClientRewards;
 using UnityEngine.SocialPlatforms;
 using Scripts.Client.Common;
-using Scripts.Client.GamePlay.Configs;
 using Scripts.Client.GamePlay.Hero;
 using Scripts.Client.UI.BasicControls;
-using Scripts.Client.UI.Common;
 using UnityEngine;
 using GamePlayConfigManager = SellaRo.Assets.Scripts.Client.Common.GamePlayConfigManager;
 
@@ -248,7 +246,7 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens
 
         private void GoToAppStore()
         {
-            Application.OpenURL(Common.MyRemoteSettings.AppUrl_GooglePlayStore);
+            Application.OpenURL(Client.Common.MyRemoteSettings.AppUrl_GooglePlayStore);
         }
 
         void OnProgressUpdated(float progress)

@@ -1,3 +1,4 @@
+using SellaRo.Assets.Scripts.Common;
 using SellaRo.Assets.Scripts.Common.ClientRewards;
 using SellaRo.Assets.Scripts.Common.DailyBonus;
 using TMPro;
@@ -16,6 +17,11 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls.DailyBonus
         {
             Type = type;
             Quantity.text = "x " + amount;
+        }
+
+        public void Setup(UserPendingRewardData reward)
+        {
+            Quantity.text = "x " + reward.Quantity;
         }
 
         public void Setup(ClientRewardBase reward)

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace SellaRo.Assets.Scripts.Client.UI.Controls.MarketPlace
 {
-    using Assets.SmartLocalization.Scripts.uGUI;
+    using global::Assets.SmartLocalization.Scripts.uGUI;
 
     using SellaRo.Assets.Scripts.Common;
     using SellaRo.Assets.Scripts.Client.InGamePurchase;
