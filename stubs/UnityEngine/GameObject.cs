@@ -139,7 +139,8 @@ namespace UnityEngine
             clone.name = original.name + "(Clone)";
             foreach (var pair in map)
                 if (pair.Value is Component c && !(c is Transform)) Remap(c, map);
-            clone.transform.SetParent(parent, false);
+            if (parent == null) EngineLoop.roots.Add(clone);
+            else clone.transform.SetParent(parent, false);
             var t = original.transform;
             clone.transform.localPosition = t.localPosition;
             clone.transform.localRotation = t.localRotation;
