@@ -477,13 +477,13 @@ namespace Scripts.Client.Common
         }
 
         #endregion
-    
+
         /// <summary>The bundles that callers name through constants.</summary>
         public static class ResourceGroups
         {
             public const string Menu = "Menu";
         }
-}
+    }
 
 
 }
