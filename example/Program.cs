@@ -6,7 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
-using SellaRo.Assets.Scripts.Client.Common;
+using Newtonsoft.Json.Linq;
 using SellaRo.Assets.Scripts.Client.SceneStartup;
 using TMPro;
 using UnityEngine;
@@ -21,11 +21,21 @@ public static class Program
     {
         var root = FindRoot();
         Application.dataPath = Path.Combine(root, "src", "Assets");
+        RemoteSettings.FilePath = Path.Combine(root, "stubs", "RemoteSettings.json");
         PlayerPrefs.FilePath = Path.Combine(root, "example", "PlayerPrefs.json");
-        var serverUrl = "http://127.0.0.1:" + FreePort() + "/";
+        var serverUrl = "http://127.0.0.1:" + FreePort() + "/Handlers/";
+        var settings = JObject.Parse(File.ReadAllText(RemoteSettings.FilePath));
+        settings["ServerUrl"] = serverUrl;
+        RemoteSettings.FilePath = Path.Combine(Path.GetTempPath(), "RemoteSettings-" + Environment.ProcessId + ".json");
+        File.WriteAllText(RemoteSettings.FilePath, settings.ToString());
         using var server = new GameServer.Server(serverUrl);
         server.Start();
-        MyRemoteSettings.ServerUrl = serverUrl;
+        try { Play(); }
+        finally { File.Delete(RemoteSettings.FilePath); }
+    }
+
+    static void Play()
+    {
         SceneManager.sceneLoaded += (scene, mode) =>
         {
             if (scene.name == "TitleScene") new GameObject("TitleSceneStartup").AddComponent<TitleSceneStartup>();
