@@ -22,7 +22,7 @@ public static class Program
         var root = FindRoot();
         Application.dataPath = Path.Combine(root, "src", "Assets");
         RemoteSettings.FilePath = Path.Combine(root, "stubs", "RemoteSettings.json");
-        PlayerPrefs.FilePath = Path.Combine(root, "example", "PlayerPrefs.json");
+        PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "PlayerPrefs-" + Environment.ProcessId + ".json");
         var serverUrl = "http://127.0.0.1:" + FreePort() + "/Handlers/";
         var settings = JObject.Parse(File.ReadAllText(RemoteSettings.FilePath));
         settings["ServerUrl"] = serverUrl;
@@ -31,7 +31,11 @@ public static class Program
         using var server = new GameServer.Server(serverUrl);
         server.Start();
         try { Play(); }
-        finally { File.Delete(RemoteSettings.FilePath); }
+        finally
+        {
+            File.Delete(RemoteSettings.FilePath);
+            File.Delete(PlayerPrefs.FilePath);
+        }
     }
 
     static void Play()
