@@ -244,7 +244,14 @@ namespace UnityEngine
                     if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     if (f.IsInitOnly || f.GetCustomAttribute<HideInInspector>() != null || f.GetValue(c) != null && !(f.GetValue(c) is IList)) continue;
                     var ft = f.FieldType;
-                    if (IsSceneType(ft)) f.SetValue(c, Child(c, f.Name, ft));
+                    if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && ft.GetGenericArguments()[0].IsEnum)
+                    {
+                        var values = (IList)f.GetValue(c) ?? (IList)Activator.CreateInstance(ft);
+                        if (values.Count == 0 && Layouts.TryGetValue(type.Name + "." + f.Name, out var names))
+                            foreach (var n in names.Split(',')) values.Add(Enum.Parse(ft.GetGenericArguments()[0], n.Trim()));
+                        f.SetValue(c, values);
+                    }
+                    else if (IsSceneType(ft)) f.SetValue(c, Child(c, f.Name, ft));
                     else if (ft.IsArray && IsSceneType(ft.GetElementType()) || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsSceneType(ft.GetGenericArguments()[0]))
                     {
                         var et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
