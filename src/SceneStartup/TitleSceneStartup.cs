@@ -4,6 +4,7 @@ using SellaRo.Assets.Scripts.Client.Audio;
 using SellaRo.Assets.Scripts.Client.Common;
 using SellaRo.Assets.Scripts.Client.Common.Helpers;
 using SellaRo.Assets.Scripts.Client.Common.User;
+using SellaRo.Assets.Scripts.Client.FacebookUtils;
 using SellaRo.Assets.Scripts.Client.UI.Screens;
 using Scripts.Client.UI.BasicControls;
 using UnityEngine;
@@ -47,6 +48,7 @@ namespace SellaRo.Assets.Scripts.Client.SceneStartup
             Create<HandleBackButtonOnAndroid>();
             Create<TapjoyOfferWallManager>();
             Create<AppsFlyerObject>();
+            Create<MyFacebookManagerAndroid>();
         }
 
         /// <summary>Instantiates the object's prefab from Resources/Persistent and keeps it across scene loads.</summary>
