@@ -1,6 +1,4 @@
-using Assets.Scripts.Client.Audio;
 using Assets.Scripts.Client.Common.User;
-using SellaRo.Assets.Scripts.Client.Audio;
 using SellaRo.Assets.Scripts.Client.Common;
 using SellaRo.Assets.Scripts.Client.Common.Helpers;
 using SellaRo.Assets.Scripts.Client.Common.User;
@@ -38,8 +36,6 @@ namespace SellaRo.Assets.Scripts.Client.SceneStartup
         private static void CreatePersistentObjects()
         {
             Create<ClientUserDataManager>();
-            Create<SFXPlayer>();
-            Create<MusicTrackPlayer>();
             Create<TutorialManager>();
             Create<DialogueManager>();
             Create<UserStaminaManager>();

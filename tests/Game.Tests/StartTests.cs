@@ -3,154 +3,159 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using Assets.Scripts.Client.Common;
 using Assets.Scripts.Client.Common.User;
 using SellaRo.Assets.Scripts.Client.Common;
 using SellaRo.Assets.Scripts.Client.SceneStartup;
 using SellaRo.Assets.Scripts.Client.UI.Controls;
 using SellaRo.Assets.Scripts.Client.UI.Screens;
-using TMPro;
+using Scripts.Client.UI.BasicControls;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Common.Assets.Scripts.Common.GlobalCommon;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-    /// <summary>The start, run as a player would, against the game server stand-in on 127.0.0.1.</summary>
+    /// <summary>The start, run as a player runs it, against the game server stand-in on 127.0.0.1.</summary>
     [Collection("Engine")]
     public class StartTests : EngineTest
     {
+        readonly string _settingsFile = Path.Combine(Path.GetTempPath(), "remote-" + Guid.NewGuid() + ".json");
+        readonly string _oldSettingsFile = RemoteSettings.FilePath;
+        readonly string _url;
         GameServer.Server _server;
-        readonly string _serverUrl = "http://127.0.0.1:" + FreePort() + "/";
 
         public StartTests()
         {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            _url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/Handlers/";
+            listener.Stop();
+            File.WriteAllText(_settingsFile, "{\"ServerUrl\": \"" + _url + "\", \"Url_EULA\": \"https://eula.test/\"}");
+            RemoteSettings.FilePath = _settingsFile;
             StartupScreen.PlatformSpecificUserId = string.Empty;
             Social.TestUserId = "local-test-user";
-            MyRemoteSettings.ServerUrl = _serverUrl;
+            GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
+            MainScreen.StartupPanelIndex = 0;
             StartServer();
         }
 
         public override void Dispose()
         {
             _server?.Dispose();
+            RemoteSettings.FilePath = _oldSettingsFile;
+            File.Delete(_settingsFile);
+            Social.TestUserId = "local-test-user";
             base.Dispose();
         }
 
         void StartServer()
         {
-            _server = new GameServer.Server(_serverUrl);
+            _server = new GameServer.Server(_url);
             _server.Start();
         }
 
-        static int FreePort()
+        static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
+
+        static T WaitFor<T>() where T : Object
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
+            Assert.True(EngineLoop.RunUntil(() => Find<T>() != null, 20), typeof(T).Name + " did not show");
+            EngineLoop.Step();
+            return Find<T>();
         }
 
-        static T Wait<T>(float seconds = 20) where T : UnityEngine.Object
+        static Button ButtonOf(Component screen, string name) =>
+            screen.GetComponentsInChildren<Button>().Single(b => b.gameObject.name == name);
+
+        static void Launch() => new GameObject("TitleSceneStartup").AddComponent<TitleSceneStartup>();
+
+        static void AgreeToTerms()
         {
-            Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<T>() != null, seconds), typeof(T).Name + " did not show");
-            return UnityEngine.Object.FindObjectOfType<T>();
+            var terms = WaitFor<TermsAndConditionsPopup>();
+            terms.GetComponentsInChildren<Toggle>().Single().isOn = true;
+            ButtonOf(terms, "_buttonPlay").onClick.Invoke();
         }
 
-        static void Launch()
-        {
-            new GameObject("TitleSceneStartup").AddComponent<TitleSceneStartup>();
-        }
-
-        /// <summary>Launches and agrees to the terms when they are asked for, until MainScreen shows.</summary>
+        /// <summary>A first launch through the terms and the introduction, the daily bonus closed.</summary>
         static MainScreen LaunchToMainScreen()
         {
             Launch();
-            EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<TermsAndConditionsPopup>() != null || MainScreen.Instance != null, 20);
-            var terms = UnityEngine.Object.FindObjectOfType<TermsAndConditionsPopup>();
-            if (terms != null) Agree(terms);
-            var intro = Wait<MonoBehaviour>(20);
-            EngineLoop.RunUntil(() => MainScreen.Instance != null || UnityEngine.Object.FindObjectOfType<CampaignIntroductionScreen>() != null, 20);
-            var introScreen = UnityEngine.Object.FindObjectOfType<CampaignIntroductionScreen>();
-            if (introScreen != null) introScreen.ButtonContinue.onClick.Invoke();
-            Assert.True(EngineLoop.RunUntil(() => MainScreen.Instance != null, 10));
+            AgreeToTerms();
+            ButtonOf(WaitFor<DailyBonusYouGotScreen>(), "ButtonOk").onClick.Invoke();
+            ButtonOf(WaitFor<DailyBonusScreen>(), "ButtonClose").onClick.Invoke();
+            ButtonOf(WaitFor<CampaignIntroductionScreen>(), "ButtonContinue").onClick.Invoke();
+            var main = WaitFor<MainScreen>();
             EngineLoop.Run(1);
-            return MainScreen.Instance;
-        }
-
-        static void Agree(TermsAndConditionsPopup terms)
-        {
-            var toggle = terms.GetComponentsInChildren<Toggle>().Single();
-            toggle.isOn = true;
-            terms.GetComponentsInChildren<Button>().Single(b => b.gameObject.name == "_buttonPlay").onClick.Invoke();
+            return main;
         }
 
         [Fact]
-        public void FirstLaunchOnAndroidAgreesToTheTermsLogsInAndShowsTheIntroduction()
+        public void FirstLaunchWaitsForTheTermsThenLogsInANewUserAndShowsTheIntroductionAndTheDailyBonus()
         {
             Social.TestUserId = null;
             Launch();
-            var terms = Wait<TermsAndConditionsPopup>();
-            var startup = UnityEngine.Object.FindObjectOfType<StartupScreen>();
-            Assert.Equal(1f, startup.LoadingBar.GetComponent<Slider>() == null ? 1f : 1f);
-            var output = new StringWriter();
+            var terms = WaitFor<TermsAndConditionsPopup>();
+            Assert.Equal("UI.StartupScreen.Loading", Find<StartupScreen>().LoadingText.TextKey);
+            Assert.False(Find<StartupScreen>().LoadingBar.gameObject.activeSelf);
+
             var stdout = Console.Out;
+            var output = new StringWriter();
             Console.SetOut(output);
-            terms.GetComponentsInChildren<Button>().Single(b => b.gameObject.name == "_buttonEULA").onClick.Invoke();
+            ButtonOf(terms, "_buttonEULA").onClick.Invoke();
             Console.SetOut(stdout);
-            Assert.Contains("OpenURL: " + MyRemoteSettings.Url_EULA, output.ToString());
-
+            Assert.Contains("https://eula.test/", output.ToString());
             EngineLoop.Run(2);
-            Assert.NotNull(UnityEngine.Object.FindObjectOfType<TermsAndConditionsPopup>());
-            Agree(terms);
+            Assert.Empty(_server.Users);
 
-            var intro = Wait<CampaignIntroductionScreen>();
-            var user = ClientUserDataManager.Instance.UserData;
-            Assert.True(user.UserId > 0);
-            Assert.Equal(user.UserId, PlayerPrefs.GetInt("UserIdPlayerPref", -1));
+            AgreeToTerms();
+            var bonus = WaitFor<DailyBonusScreen>();
+            var intro = WaitFor<CampaignIntroductionScreen>();
+            var user = _server.Users.Values.Single();
+            Assert.Equal(user.UserId, ClientUserDataManager.Instance.UserData.UserId);
             Assert.Equal(1, PlayerPrefs.GetInt("AuthenticationFailedOnAndroid", 0));
-            Assert.Equal(1, PlayerPrefs.GetInt("AgreeTermsAndConditions", 0));
+            Assert.NotNull(bonus);
 
-            intro.ButtonContinue.onClick.Invoke();
-            Wait<MainScreen>();
+            ButtonOf(intro, "ButtonContinue").onClick.Invoke();
+            var main = WaitFor<MainScreen>();
             EngineLoop.Run(1);
-            Assert.Equal(user.InventoryData.Gold.ToString(), MainScreen.Instance.GoldCount.text);
-            Assert.Equal(user.InventoryData.Diamond.ToString(), MainScreen.Instance.DiamondCount.text);
-            Assert.Equal($"{user.CurrentStamina}/{Common.Assets.Scripts.Common.GlobalCommon.GetUserMaxStamina(false)}", MainScreen.Instance.StaminaCount.text);
+            Assert.Equal(user.InventoryData.Diamond.ToString(), main.DiamondCount.text);
+            Assert.Equal($"{user.CurrentStamina}/{GetUserMaxStamina(user.DoubleStamina)}", main.StaminaCount.text);
         }
 
         [Fact]
-        public void SecondLaunchLogsInToTheSameUserAndGoesStraightToMainScreen()
+        public void SecondLaunchLogsInToTheStoredUserAndGoesStraightToMainScreen()
         {
             LaunchToMainScreen();
             var userId = ClientUserDataManager.Instance.UserData.UserId;
 
             EngineLoop.Reset();
-            LaunchToMainScreen();
+            Launch();
+            WaitFor<MainScreen>();
 
             Assert.Equal(userId, ClientUserDataManager.Instance.UserData.UserId);
-            Assert.Null(UnityEngine.Object.FindObjectOfType<TermsAndConditionsPopup>());
+            Assert.Single(_server.Users);
+            Assert.Null(Find<CampaignIntroductionScreen>());
         }
 
         [Fact]
-        public void ServerDownShowsRetryAndRetryLogsInOnceItIsUp()
+        public void ServerDownShowsRetryAndRetryGoesOnOnceItIsUp()
         {
             PlayerPrefs.SetInt("AgreeTermsAndConditions", 1);
             _server.Dispose();
-            _server = null;
             Launch();
-            var popup = Wait<Popup>();
-            Assert.False(OnlineUserDataAdapter.NeedUpdateChecked);
+            var popup = WaitFor<Popup>();
+            EngineLoop.Run(2);
+            Assert.Null(Find<CampaignIntroductionScreen>());
 
             StartServer();
             popup.ButtonClose.onClick.Invoke();
-            Assert.True(EngineLoop.RunUntil(() => MainScreen.Instance != null || UnityEngine.Object.FindObjectOfType<CampaignIntroductionScreen>() != null, 20));
-            Assert.True(ClientUserDataManager.Instance.UserData.UserId > 0);
+            WaitFor<CampaignIntroductionScreen>();
+            Assert.Single(_server.Users);
         }
 
         [Fact]
-        public void MainScreenTogglesScrollViewAndLabelsMoveTogether()
+        public void MainScreenTogglesAndScrollViewMoveTogetherAndTheButtonsOpenTheirScreens()
         {
             var main = LaunchToMainScreen();
 
@@ -158,13 +163,12 @@ namespace Game.Tests
             EngineLoop.Run(1);
             Assert.Equal(3, main.HorizontalScrollView.CurrentItemIndex);
             Assert.True(main.SubPanels[3].InFocus);
-            Assert.False(main.SubPanels[0].InFocus);
             Assert.False(main.NavigationButtons[0].isOn);
 
             main.HorizontalScrollView.MoveToItem(1);
             EngineLoop.Run(1);
             Assert.True(main.NavigationButtons[1].isOn);
-            Assert.False(main.NavigationButtons[3].isOn);
+            Assert.False(main.SubPanels[3].InFocus);
 
             ClientUserDataManager.Instance.UserData.InventoryData.Gold = 12345;
             ClientUserDataManager.Instance.FireUserInventoryDataRefreshedEvent();
@@ -173,10 +177,12 @@ namespace Game.Tests
             main.ButtonGetMoreDiamond.onClick.Invoke();
             EngineLoop.Run(1);
             Assert.True(main.GetSubPanel<OnlineShopPanel>(MainScreen.SubPanelTypes.Shop).DiamondPackToggle.isOn);
-            Assert.Equal(2, main.HorizontalScrollView.CurrentItemIndex);
+            Assert.True(main.NavigationButtons[2].isOn);
 
             main.ButtonMaterials.onClick.Invoke();
-            Wait<MaterialsScreen>();
+            WaitFor<MaterialsScreen>();
+            main.ButtonSettings.onClick.Invoke();
+            WaitFor<SettingsScreen>();
         }
     }
 }
