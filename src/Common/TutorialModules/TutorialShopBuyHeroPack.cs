@@ -5,7 +5,7 @@ using SellaRo.Assets.Scripts.Client.UI.BasicControls;
 using SellaRo.Assets.Scripts.Client.UI.Controls;
 using SellaRo.Assets.Scripts.Client.UI.Controls.MarketPlace;
 using SellaRo.Assets.Scripts.Client.UI.Screens;
-using SellaRo.Assets.Scripts.Common.PurchaseCommon;
+using static SellaRo.Assets.Scripts.Common.PurchaseCommon;
 using Scripts.Client.Common;
 using UnityEngine;
 using UnityEngine.UI;

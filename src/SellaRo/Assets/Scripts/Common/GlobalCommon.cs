@@ -8,11 +8,13 @@ namespace Common.Assets.Scripts.Common
     public static class GlobalCommon
     {
         /// <summary>
-        /// Values below 100 are the map areas, in map order; the daily races follow, then the random stages.
+        /// Values from 0 to 99 are the map areas, each value its index on the map, Area1 first;
+        /// the daily races follow, then the random stages. Area0 sorts before Area1 and has no map
+        /// slot.
         /// </summary>
         public enum CampaignRace
         {
-            Area0,
+            Area0 = -1,
             Area1,
             Area2,
             Area3,
