@@ -34,6 +34,7 @@ namespace Game.Tests
             Assert.Equal(11, configs.GetLevelCount(CampaignRace.Area1));
             Assert.Equal(3, configs.GetWaveCount(CampaignRace.Area1, 3));
             Assert.Equal(5, configs.GetMonsterCount(CampaignRace.Area1, 11));
+            Assert.Throws<UnityException>(() => configs.GetWaveCount(CampaignRace.Area1, 12));
             Assert.Single(configs.GetLevelMonsterConfigs(CampaignRace.Area1, 11, 2, false));
             Assert.Equal(14, configs.GetTotalLevelOrder(CampaignRace.Area2, 3));
             Assert.Equal(4, HeroFactory.Instance.GetHeroOccupation("Player Hero HW2GO Robot").AbilitySlots.Count);
