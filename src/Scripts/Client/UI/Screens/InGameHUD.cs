@@ -350,8 +350,8 @@ namespace Scripts.Client.UI.Screens
                 "InGameHUD",
                 "WaveNotification",
                 parent: null,
-                position: Vector3.zero,
-                callback: (GameObject obj) =>
+                localPos: Vector3.zero,
+                onSuccess: (GameObject obj) =>
                 {
                     // A single-wave fight always shows its own message. Otherwise the last wave is
                     // labelled the boss wave, and earlier waves show "current of total".
