@@ -1,9 +1,12 @@
 using System.Collections.Generic;
 using System.Reflection;
 using Assets.Scripts.Client.Common;
+using Assets.Scripts.Client.UI.Screens.InGameHUD;
+using Scripts.Client.GamePlay;
 using SellaRo.Assets.Scripts.Client.Common;
 using SellaRo.Assets.Scripts.Client.Common.ObjectPooling;
 using SellaRo.Assets.Scripts.Client.GamePlay.Gems;
+using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -63,6 +66,32 @@ namespace Game.Tests
 
             Assert.Equal(1f, values[values.Count - 1]);
             Assert.Equal(values.Count, values.IndexOf(1f) + 1);
+        }
+
+        [Fact]
+        public void ComboPopUpShowsTheCountAtTheGemsPlaceAndShakesTheCamera()
+        {
+            var context = new GameObject("GamePlay").AddComponent<GamePlayContext>();
+            context.GemBoard = new GameObject("GemBoard").AddComponent<GemBoard>();
+            var camera = new GameObject("Main Camera").AddComponent<Camera>();
+            context.GamePlayMainCamera = camera;
+            var comboMessages = new GameObject("ComboMessages").AddComponent<ComboMessageManager>();
+            EngineLoop.Step();
+
+            context.ComboCountChanged(new GemLocation(2, 1), 0);
+            Assert.Equal(0, comboMessages.transform.childCount);
+            context.ComboCountChanged(new GemLocation(2, 1), 3);
+
+            // Cell (2,1) is at viewport (0.6125, 0.6) of the camera, on a 1920x1080 canvas.
+            var message = (RectTransform)comboMessages.transform.GetChild(0);
+            Assert.Equal("Combo X 3", message.GetComponentInChildren<TMP_Text>().text);
+            Assert.Equal(1176f, message.anchoredPosition.x, 2);
+            Assert.Equal(648f, message.anchoredPosition.y, 2);
+            Assert.Equal(1.331f, message.localScale.x, 3);
+            EngineLoop.Step();
+            Assert.NotEqual(Vector3.zero, camera.transform.localPosition);
+            EngineLoop.Run(0.5f);
+            Assert.Equal(Vector3.zero, camera.transform.localPosition);
         }
     }
 }
