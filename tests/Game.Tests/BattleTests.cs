@@ -6,7 +6,11 @@ using Scripts.Client.GamePlay;
 using SellaRo.Assets.Scripts.Client.Common;
 using SellaRo.Assets.Scripts.Client.Common.ObjectPooling;
 using SellaRo.Assets.Scripts.Client.GamePlay.Gems;
+using Common.Assets.Scripts.Common;
+using Scripts.Client.UI.BasicControls;
+using SellaRo.Assets.Scripts.Client.UI.Screens.InGameHUD;
 using TMPro;
+using UnityEngine.Analytics;
 using UnityEngine;
 using Xunit;
 
@@ -92,6 +96,32 @@ namespace Game.Tests
             Assert.NotEqual(Vector3.zero, camera.transform.localPosition);
             EngineLoop.Run(0.5f);
             Assert.Equal(Vector3.zero, camera.transform.localPosition);
+        }
+
+        [Fact]
+        public void RetreatClosesTheQuitPopupReportsTheQuitAndShowsTheQueueAgain()
+        {
+            var context = new GameObject("GamePlay").AddComponent<GamePlayContext>();
+            context.ActionProgressQueue = new GameObject("Queue").AddComponent<ActionProgressQueue>();
+            GamePlayContext.CurrentFightRace = GlobalCommon.CampaignRace.RandomStage1;
+            GamePlayContext.CurrentFightLevelOrder = 4;
+            int retreats = 0, closed = 0;
+            ScreenStack.Instance.StartCoroutine(ScreenStack.Instance.PushScreenNew<QuitConfirmPopup>("QuitConfirmPopup/Screen", screen =>
+            {
+                screen.RetreatConfirmed = () => retreats++;
+                screen.PopupClosed = () => closed++;
+            }));
+            var popup = ScreenStack.Instance.GetScreen<QuitConfirmPopup>();
+            EngineLoop.Step();
+            Assert.False(context.ActionProgressQueue.gameObject.activeSelf);
+
+            popup.ButtonRetreat.onClick.Invoke();
+            EngineLoop.Run(1);
+
+            Assert.Equal(1, retreats);
+            Assert.Equal(1, closed);
+            Assert.True(context.ActionProgressQueue.gameObject.activeSelf);
+            Assert.Contains(Analytics.Events, e => e.Key == "LevelQuit" && (int)e.Value["LevelOrder"] == 4 && (bool)e.Value["IsActiveStage"]);
         }
     }
 }
