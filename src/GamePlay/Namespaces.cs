@@ -6,3 +6,7 @@ namespace SellaRo.Assets.Scripts.Client.GamePlay.Abilities.UnitBuffs.BattleForma
 namespace SellaRo.Assets.Scripts.Client.GamePlay.Events
 {
 }
+
+namespace SellaRo.Assets.Scripts.Common.Messages
+{
+}
