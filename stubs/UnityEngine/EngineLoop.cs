@@ -21,6 +21,7 @@ namespace UnityEngine
         /// <summary>Runs one frame: Start, Update, coroutines, LateUpdate, Invoke calls, then the destroys of the frame.</summary>
         public static void Step()
         {
+            BeforeFrame();
             Time.deltaTime = FrameTime;
             Time.time += FrameTime;
             Time.frameCount++;
@@ -55,6 +56,9 @@ namespace UnityEngine
                 DestroyNow(d.obj);
             }
         }
+
+        /// <summary>Other parts may pace the frame (e.g. wait a frame's real time for a pending web request).</summary>
+        static partial void BeforeFrame();
 
         /// <summary>Steps frames until the given game seconds have passed.</summary>
         public static void Run(float seconds)
