@@ -77,6 +77,11 @@ namespace UnityEngine.Networking
             this.uploadHandler = uploadHandler;
         }
 
+        /// <summary>A POST of form data: postData goes URL-encoded, as Unity sends it.</summary>
+        public static UnityWebRequest Post(string uri, string postData) =>
+            new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(),
+                new UploadHandlerRaw(Encoding.UTF8.GetBytes(Uri.EscapeDataString(postData ?? ""))) { contentType = "application/x-www-form-urlencoded" });
+
         public string url { get; set; }
         public string method { get; set; }
         /// <summary>Seconds before the request is given up as a network error; 0 waits for ever.</summary>
@@ -103,7 +108,7 @@ namespace UnityEngine.Networking
         {
             byte[] body = null;
             long code = 0;
-            string failure = null;
+            string failure = null, reason = null;
             using (var cts = new CancellationTokenSource())
             {
                 if (timeout > 0) cts.CancelAfter(TimeSpan.FromSeconds(timeout));
@@ -124,6 +129,7 @@ namespace UnityEngine.Networking
                     using (var response = await Client.SendAsync(message, cts.Token))
                     {
                         code = (long)response.StatusCode;
+                        reason = response.ReasonPhrase;
                         body = await response.Content.ReadAsByteArrayAsync();
                     }
                 }
@@ -135,7 +141,7 @@ namespace UnityEngine.Networking
                 responseCode = code;
                 isNetworkError = failure != null;
                 isHttpError = failure == null && code >= 400;
-                error = failure ?? (isHttpError ? "HTTP/1.1 " + code : null);
+                error = failure ?? (isHttpError ? "HTTP/1.1 " + code + " " + reason : null);
                 if (downloadHandler != null) downloadHandler.data = body;
                 _operation.isDone = true;
                 _inFlight--;
