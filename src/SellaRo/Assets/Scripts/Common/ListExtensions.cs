@@ -6,7 +6,7 @@ namespace Common.Assets.Scripts.Common
 {
     public static class ListExtensions
     {
-        private static readonly Random Random = new Random();
+        private static readonly System.Random Random = new System.Random();
 
         /// <summary>
         /// Picks an item with the chance of its weight (weights line up with the items); with
