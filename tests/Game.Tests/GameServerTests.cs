@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using Assets.Scripts.Client.Common;
@@ -114,7 +113,6 @@ namespace Game.Tests
         [Fact]
         public void UnknownUserIdIsRefused()
         {
-            Login(-1);
             Assert.Null(Login(42));
             Assert.False(OnlineUserDataAdapter.LoginSuccess);
             Assert.Equal(LoginMessage.LoginFailReason.InvalidUserId, OnlineUserDataAdapter.LoginFailedReason);
