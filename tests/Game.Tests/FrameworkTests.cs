@@ -214,5 +214,16 @@ namespace Game.Tests
             EngineLoop.Run(0.3f);
             Assert.True(circle == null);
         }
+
+        [Fact]
+        public void LoadingAMissingBundleFailsWithoutCallingBack()
+        {
+            var called = false;
+            var action = (LoadAssetBundle)ResourceManager.LoadAssetBundle("NoSuchBundle", () => called = true);
+            EngineLoop.Run(0.2f);
+            Assert.False(action.Success);
+            Assert.Contains("NoSuchBundle", action.ErrorMsg);
+            Assert.False(called);
+        }
     }
 }
