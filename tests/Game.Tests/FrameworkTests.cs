@@ -225,5 +225,16 @@ namespace Game.Tests
             Assert.Contains("NoSuchBundle", action.ErrorMsg);
             Assert.False(called);
         }
+
+        [Fact]
+        public void ResourceManagerSetsUpTheBundlesOnceRemoteSettingsArrive()
+        {
+            RemoteSettings.ForceUpdate();
+            var done = ResourceManager.Initialize();
+            Assert.True(EngineLoop.RunUntil(() => done.IsDone, 1));
+            Assert.Equal(SellaRo.Assets.Scripts.Client.Common.MyRemoteSettings.AssetBundlesUrl, AssetBundleManager.ServerBundleUrl);
+            Assert.StartsWith("http://127.0.0.1", AssetBundleManager.ServerBundleUrl);
+            Assert.Contains("ConfigFiles", AssetBundleManager.ServerBundles);
+        }
     }
 }
