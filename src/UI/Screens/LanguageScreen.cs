@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Assets.SmartLocalization.Scripts.uGUI;
-using Common.Assets.Scripts.Common.GlobalCommon;
+using static Common.Assets.Scripts.Common.GlobalCommon;
 using SellaRo.Assets.Scripts.Client.UI.BasicControls;
 using Scripts.Client.UI.BasicControls;
 using SmartLocalization;
