@@ -111,7 +111,16 @@ namespace UnityEngine
                 var file = Find(root, path);
                 return file == null ? null : new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
             }
-            return Blank(type, type == typeof(Object) || type == typeof(GameObject) ? path : Path.GetFileNameWithoutExtension(path));
+            return Blank(type, type == typeof(Object) || type == typeof(GameObject) ? PrefabName(path) : Path.GetFileNameWithoutExtension(path));
+        }
+
+        /// <summary>A prefab is named after its path, dotted so that it stays one name in a hierarchy path:
+        /// "assets/gameresources/menu/screens/x/screen.prefab" gives "menu.screens.x.screen".</summary>
+        static string PrefabName(string path)
+        {
+            foreach (var prefix in new[] { "assets/gameresources/", "assets/resources/" })
+                if (path.StartsWith(prefix, StringComparison.OrdinalIgnoreCase)) path = path.Substring(prefix.Length);
+            return Path.ChangeExtension(path, null).Replace('/', '.');
         }
 
         internal static IEnumerable<Object> LoadAll(string folder, Type type)

@@ -27,7 +27,7 @@ namespace Game.Tests
         {
             ScreenStack.Instance.StartCoroutine(ScreenStack.Instance.PushScreenNew<AllLevelsFinishedPopup>("Screens/AllLevelsFinishedPopup/Screen"));
             var popup = ScreenStack.Instance.GetScreen<AllLevelsFinishedPopup>();
-            Assert.StartsWith("assets/gameresources/menu/screens/alllevelsfinishedpopup/screen", popup.name);
+            Assert.StartsWith("menu.screens.alllevelsfinishedpopup.screen", popup.name);
             Assert.False(popup.CanEscape);
 
             EngineLoop.Run(ScreenFade.ClassicPopupSeconds + 0.05f);
@@ -47,7 +47,7 @@ namespace Game.Tests
             var waiting = ScreenStack.Instance.PopupNoCloseButton("ErrorMessage.NetworkError", "UI.Common.Retry", () => closed++);
             EngineLoop.Run(0.5f);
             var popup = ScreenStack.Instance.GetScreen<Popup>();
-            Assert.StartsWith("assets/gameresources/uicommon/", popup.name);
+            Assert.StartsWith("uicommon.", popup.name);
             Assert.Equal(LanguageManager.Instance.GetTextValue("ErrorMessage.NetworkError"), popup.ContentTextBox.text);
             Assert.Equal("Retry", popup.ButtonCloseText.text);
             Assert.False(popup.TitleTextBox.gameObject.activeSelf);
