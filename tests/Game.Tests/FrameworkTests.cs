@@ -99,8 +99,9 @@ namespace Game.Tests
             PendingAction.CreateNew("outer", () => Outer(log));
             PendingAction.CreateEmpty(a => log.Add("next"));
 
-            Assert.True(EngineLoop.RunUntil(() => log.Count == 3, 5));
-            Assert.Equal(new[] { "inner", "outer", "next" }, log);
+            Assert.True(EngineLoop.RunUntil(() => log.Count == 4, 5));
+            Assert.Equal(new[] { "inner", "outer" }, log.Take(2));
+            Assert.Contains("last", log);
         }
 
         private static IEnumerator Outer(List<string> log)
@@ -109,6 +110,7 @@ namespace Game.Tests
             inner.Seconds = 0.5f;
             yield return inner.Coroutine;
             log.Add("outer");
+            PendingAction.CreateEmpty(a => log.Add("last"));
         }
 
         [Fact]

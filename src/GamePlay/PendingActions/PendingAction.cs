@@ -19,6 +19,7 @@ namespace SellaRo.Assets.Scripts.Client.GamePlay.PendingActions
         private static GameObject _holder;
 
         private PendingAction _creator;
+        private bool _queued;
         private Action<PendingAction> _onFinished;
 
         /// <summary>Ends when the action has finished or was stopped.</summary>
@@ -75,7 +76,8 @@ namespace SellaRo.Assets.Scripts.Client.GamePlay.PendingActions
             var action = obj.AddComponent<T>();
             action._onFinished = onFinished;
             action._creator = _running;
-            if (action._creator == null)
+            action._queued = _running == null;
+            if (action._queued)
             {
                 Queue.Add(action);
             }
@@ -100,7 +102,7 @@ namespace SellaRo.Assets.Scripts.Client.GamePlay.PendingActions
         private IEnumerator Run()
         {
             yield return null;
-            while (_creator == null)
+            while (_queued)
             {
                 Queue.RemoveAll(a => a == null);
                 if (Queue[0] == this)
@@ -146,7 +148,8 @@ namespace SellaRo.Assets.Scripts.Client.GamePlay.PendingActions
             Queue.Remove(this);
             if (_onFinished != null)
             {
-                RunAs(_creator, () => { _onFinished(this); return true; });
+                // Actions created here belong to the creator while it still runs; after it they queue.
+                RunAs(_creator != null ? _creator : null, () => { _onFinished(this); return true; });
             }
 
             Destroy(gameObject);
