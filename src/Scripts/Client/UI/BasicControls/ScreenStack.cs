@@ -75,11 +75,7 @@ namespace Scripts.Client.UI.BasicControls
 
         public void RemoveScreen(ScreenLogic screen, ScreenFade.FadeoutTypes fadeoutType = ScreenFade.FadeoutTypes.ClassicPopup)
         {
-            if (!_screens.Remove(screen))
-            {
-                return;
-            }
-
+            _screens.Remove(screen);
             if (screen.PreClose != null)
             {
                 screen.PreClose();
