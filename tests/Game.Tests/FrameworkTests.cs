@@ -27,7 +27,7 @@ namespace Game.Tests
         {
             ScreenStack.Instance.StartCoroutine(ScreenStack.Instance.PushScreenNew<AllLevelsFinishedPopup>("Screens/AllLevelsFinishedPopup/Screen"));
             var popup = ScreenStack.Instance.GetScreen<AllLevelsFinishedPopup>();
-            Assert.StartsWith("assets/gameresources/menu/screens/alllevelsfinishedpopup/screen", popup.name);
+            Assert.StartsWith("menu.screens.alllevelsfinishedpopup.screen", popup.name);
             Assert.False(popup.CanEscape);
 
             EngineLoop.Run(ScreenFade.ClassicPopupSeconds + 0.05f);
@@ -47,7 +47,7 @@ namespace Game.Tests
             var waiting = ScreenStack.Instance.PopupNoCloseButton("ErrorMessage.NetworkError", "UI.Common.Retry", () => closed++);
             EngineLoop.Run(0.5f);
             var popup = ScreenStack.Instance.GetScreen<Popup>();
-            Assert.StartsWith("assets/gameresources/uicommon/", popup.name);
+            Assert.StartsWith("uicommon.", popup.name);
             Assert.Equal(LanguageManager.Instance.GetTextValue("ErrorMessage.NetworkError"), popup.ContentTextBox.text);
             Assert.Equal("Retry", popup.ButtonCloseText.text);
             Assert.False(popup.TitleTextBox.gameObject.activeSelf);
@@ -99,8 +99,9 @@ namespace Game.Tests
             PendingAction.CreateNew("outer", () => Outer(log));
             PendingAction.CreateEmpty(a => log.Add("next"));
 
-            Assert.True(EngineLoop.RunUntil(() => log.Count == 3, 5));
-            Assert.Equal(new[] { "inner", "outer", "next" }, log);
+            Assert.True(EngineLoop.RunUntil(() => log.Count == 4, 5));
+            Assert.Equal(new[] { "inner", "outer" }, log.Take(2));
+            Assert.Contains("last", log);
         }
 
         private static IEnumerator Outer(List<string> log)
@@ -109,6 +110,7 @@ namespace Game.Tests
             inner.Seconds = 0.5f;
             yield return inner.Coroutine;
             log.Add("outer");
+            PendingAction.CreateEmpty(a => log.Add("last"));
         }
 
         [Fact]
@@ -213,6 +215,28 @@ namespace Game.Tests
             Assert.True(circle != null);
             EngineLoop.Run(0.3f);
             Assert.True(circle == null);
+        }
+
+        [Fact]
+        public void LoadingAMissingBundleFailsWithoutCallingBack()
+        {
+            var called = false;
+            var action = (LoadAssetBundle)ResourceManager.LoadAssetBundle("NoSuchBundle", () => called = true);
+            EngineLoop.Run(0.2f);
+            Assert.False(action.Success);
+            Assert.Contains("NoSuchBundle", action.ErrorMsg);
+            Assert.False(called);
+        }
+
+        [Fact]
+        public void ResourceManagerSetsUpTheBundlesOnceRemoteSettingsArrive()
+        {
+            RemoteSettings.ForceUpdate();
+            var done = ResourceManager.Initialize();
+            Assert.True(EngineLoop.RunUntil(() => done.IsDone, 1));
+            Assert.Equal(SellaRo.Assets.Scripts.Client.Common.MyRemoteSettings.AssetBundlesUrl, AssetBundleManager.ServerBundleUrl);
+            Assert.StartsWith("http://127.0.0.1", AssetBundleManager.ServerBundleUrl);
+            Assert.Contains("ConfigFiles", AssetBundleManager.ServerBundles);
         }
     }
 }

@@ -1,15 +1,14 @@
+using UnityEngine;
 using UnityEngine.UI;
 
 namespace SellaRo.Assets.Scripts.Client.UI.BasicControls
 {
-    /// <summary>
-    /// A button that can look disabled and still be clicked, so the click can tell the player why.
-    /// Its own interactable also sets the look.
-    /// </summary>
+    /// <summary>A button that can look disabled while it still takes clicks.</summary>
     public class MyButton : Button
     {
-        public bool VisuallyDisabled { get; private set; }
+        private static readonly Color DisabledColor = new Color(0.5f, 0.5f, 0.5f);
 
+        /// <summary>Enables or disables the button and makes it look so.</summary>
         public new bool interactable
         {
             get { return base.interactable; }
@@ -22,7 +21,11 @@ namespace SellaRo.Assets.Scripts.Client.UI.BasicControls
 
         public void VisuallyDisable(bool disabled)
         {
-            VisuallyDisabled = disabled;
+            var image = GetComponent<Image>();
+            if (image != null)
+            {
+                image.color = disabled ? DisabledColor : Color.white;
+            }
         }
     }
 }

@@ -2,7 +2,7 @@ using UnityEngine.UI;
 
 namespace SellaRo.Assets.Scripts.Client.UI.BasicControls
 {
-    /// <summary>The shop's scroll view; its pages swap the content it scrolls.</summary>
+    /// <summary>The game's scroll view.</summary>
     public class ScrollRectEx : ScrollRect
     {
     }

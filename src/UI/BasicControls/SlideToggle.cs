@@ -4,22 +4,24 @@ using UnityEngine.UI;
 
 namespace SellaRo.Assets.Scripts.Client.UI.BasicControls
 {
-    /// <summary>An on/off switch. Flipping its toggle raises OnValueChanged; setting IsOn in code does not.</summary>
+    /// <summary>An on/off switch flipped by tapping it; setting IsOn from code raises nothing.</summary>
+    [RequireComponent(typeof(Button))]
     public class SlideToggle : MonoBehaviour
     {
-        public Toggle Toggle;
+        public bool IsOn { get; set; }
 
         public event Action<bool> OnValueChanged;
 
-        public bool IsOn
-        {
-            get { return Toggle.isOn; }
-            set { Toggle.SetIsOnWithoutNotify(value); }
-        }
-
         private void Awake()
         {
-            Toggle.onValueChanged.AddListener(isOn => OnValueChanged?.Invoke(isOn));
+            GetComponent<Button>().onClick.AddListener(() =>
+            {
+                IsOn = !IsOn;
+                if (OnValueChanged != null)
+                {
+                    OnValueChanged(IsOn);
+                }
+            });
         }
     }
 }
