@@ -30,6 +30,12 @@ namespace SellaRo.Assets.Scripts.Client.GamePlay.PendingActions
             yield break;
         }
 
+        /// <summary>False for work that must not wait behind queued actions, which may be waiting for it.</summary>
+        protected virtual bool WaitsInQueue
+        {
+            get { return true; }
+        }
+
         public static PendingAction CreateEmpty(Action<PendingAction> onFinished = null)
         {
             return CreateNew<EmptyAction>("Empty", onFinished);
@@ -76,7 +82,7 @@ namespace SellaRo.Assets.Scripts.Client.GamePlay.PendingActions
             var action = obj.AddComponent<T>();
             action._onFinished = onFinished;
             action._creator = _running;
-            action._queued = _running == null;
+            action._queued = _running == null && action.WaitsInQueue;
             if (action._queued)
             {
                 Queue.Add(action);

@@ -27,7 +27,25 @@ namespace Assets.Scripts.Client.Common
             Action<TResponse> onSuccess = null, Action<string, string> onError = null, float timeoutSeconds = 30f,
             Action onTimeout = null)
         {
-            return PendingAction.CreateNew(message.Name, () => Send(message, onSuccess, onError, timeoutSeconds, onTimeout));
+            var action = PendingAction.CreateNew<HttpMessageAction>(message.Name);
+            action.Routine = () => Send(message, onSuccess, onError, timeoutSeconds, onTimeout);
+            return action;
+        }
+
+        /// <summary>A request starts at once: queued actions may be waiting for its answer (StartupScreen's retries).</summary>
+        private class HttpMessageAction : PendingAction
+        {
+            public Func<IEnumerator> Routine;
+
+            protected override bool WaitsInQueue
+            {
+                get { return false; }
+            }
+
+            protected override IEnumerator DoThings()
+            {
+                return Routine();
+            }
         }
 
         static IEnumerator Send<TRequest, TResponse>(HttpMessage<TRequest, TResponse> message, Action<TResponse> onSuccess,
