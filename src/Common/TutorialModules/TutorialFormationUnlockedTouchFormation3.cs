@@ -5,6 +5,7 @@ using SellaRo.Assets.Scripts.Client.UI.Screens;
 using Scripts.Client.Common;
 using UnityEngine;
 using UnityEngine.UI;
+using eBottomPanelType = SellaRo.Assets.Scripts.Client.UI.Screens.MainScreen.SubPanelTypes;
 
 
 namespace SellaRo.Assets.Scripts.Client.Common.TutorialModules

@@ -6,6 +6,7 @@ using Scripts.Client.Common;
 using Scripts.Client.UI.BasicControls;
 using UnityEngine;
 using UnityEngine.UI;
+using eBottomPanelType = SellaRo.Assets.Scripts.Client.UI.Screens.MainScreen.SubPanelTypes;
 
 
 namespace SellaRo.Assets.Scripts.Client.Common.TutorialModules

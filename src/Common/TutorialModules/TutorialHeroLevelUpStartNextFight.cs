@@ -3,6 +3,7 @@ using SellaRo.Assets.Scripts.Client.UI.Screens;
 using Scripts.Client.Common;
 using System.Linq;
 using UnityEngine;
+using eBottomPanelType = SellaRo.Assets.Scripts.Client.UI.Screens.MainScreen.SubPanelTypes;
 
 namespace SellaRo.Assets.Scripts.Client.Common.TutorialModules
 {

@@ -2,6 +2,7 @@ using SellaRo.Assets.Scripts.Client.UI.Controls;
 using SellaRo.Assets.Scripts.Client.UI.Screens;
 using System.Linq;
 using UnityEngine;
+using eBottomPanelType = SellaRo.Assets.Scripts.Client.UI.Screens.MainScreen.SubPanelTypes;
 
 namespace SellaRo.Assets.Scripts.Client.Common.TutorialModules
 {

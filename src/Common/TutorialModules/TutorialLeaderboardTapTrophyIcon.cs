@@ -1,6 +1,7 @@
 using SellaRo.Assets.Scripts.Client.UI.Controls;
 using SellaRo.Assets.Scripts.Client.UI.Screens;
 using Scripts.Client.Common;
+using eBottomPanelType = SellaRo.Assets.Scripts.Client.UI.Screens.MainScreen.SubPanelTypes;
 
 namespace SellaRo.Assets.Scripts.Client.Common.TutorialModules
 {

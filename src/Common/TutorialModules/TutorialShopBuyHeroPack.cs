@@ -9,6 +9,7 @@ using static SellaRo.Assets.Scripts.Common.PurchaseCommon;
 using Scripts.Client.Common;
 using UnityEngine;
 using UnityEngine.UI;
+using eBottomPanelType = SellaRo.Assets.Scripts.Client.UI.Screens.MainScreen.SubPanelTypes;
 
 
 namespace SellaRo.Assets.Scripts.Client.Common.TutorialModules
