@@ -82,7 +82,9 @@ namespace UnityEngine
         /// <summary>Destroys every object and starts time again from zero (a fresh player).</summary>
         public static void Reset()
         {
-            foreach (var r in roots.ToList()) DestroyNow(r);
+            // An OnDisable/OnDestroy may create an object (a singleton's Instance); it goes in the next pass.
+            for (int pass = 0; pass < 3 && roots.Count > 0; pass++)
+                foreach (var r in roots.ToList()) DestroyNow(r);
             roots.Clear();
             behaviours.Clear();
             toDestroy.Clear();
