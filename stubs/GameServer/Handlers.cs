@@ -38,6 +38,8 @@ namespace GameServer
         public Dictionary<int, GameStats> GamePlayStats { get; } = new Dictionary<int, GameStats>();
         /// <summary>Setting: the lowest client version that needs no update.</summary>
         public string MinClientVersion { get; set; } = "1.0";
+        /// <summary>Setting: while true every login is refused as ServerUnderMaintenance.</summary>
+        public bool UnderMaintenance { get; set; }
         /// <summary>Setting: the server's clock.</summary>
         public Func<DateTime> UtcNow { get; set; } = () => DateTime.UtcNow;
 
@@ -102,6 +104,8 @@ namespace GameServer
         /// </summary>
         LoginMessage.LoginMessageResponseData Login(LoginMessage.LoginMessageRequestData r)
         {
+            if (UnderMaintenance)
+                return new LoginMessage.LoginMessageResponseData {FailReason = LoginMessage.LoginFailReason.ServerUnderMaintenance};
             var platformId = r.PlatformSpecificUserId ?? string.Empty;
             UserData user;
             if (r.UserId != -1)

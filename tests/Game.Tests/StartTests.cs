@@ -155,6 +155,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MaintenanceShowsAPopupWithoutItsButtonAndStops()
+        {
+            PlayerPrefs.SetInt("AgreeTermsAndConditions", 1);
+            _server.UnderMaintenance = true;
+            Launch();
+            var popup = WaitFor<Popup>();
+            EngineLoop.Run(2);
+
+            Assert.False(popup.ButtonClose.gameObject.activeSelf);
+            Assert.Null(Find<CampaignIntroductionScreen>());
+            Assert.Null(Find<MainScreen>());
+        }
+
+        [Fact]
         public void MainScreenTogglesAndScrollViewMoveTogetherAndTheButtonsOpenTheirScreens()
         {
             var main = LaunchToMainScreen();
