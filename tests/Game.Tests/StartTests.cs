@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using Assets.Scripts.Client.Audio;
 using Assets.Scripts.Client.Common.User;
 using SellaRo.Assets.Scripts.Client.Common;
 using SellaRo.Assets.Scripts.Client.SceneStartup;
@@ -98,6 +99,7 @@ namespace Game.Tests
             var terms = WaitFor<TermsAndConditionsPopup>();
             Assert.Equal("UI.StartupScreen.Loading", Find<StartupScreen>().LoadingText.TextKey);
             Assert.False(Find<StartupScreen>().LoadingBar.gameObject.activeSelf);
+            Assert.Contains(MusicTrackPlayer.Instance.GetComponents<AudioSource>(), s => s.isPlaying && s.clip.name == "MainUI");
 
             var stdout = Console.Out;
             var output = new StringWriter();
