@@ -83,7 +83,7 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             var found = components.FirstOrDefault(type.IsInstanceOfType);
-            if (found == null && IsPlaceholder && Placeholders.CanAdd(type)) found = AddComponent(type);
+            if (found == null && IsPlaceholder && Placeholders.Concrete(this, type) is Type concrete) found = AddComponent(concrete);
             return found;
         }
 

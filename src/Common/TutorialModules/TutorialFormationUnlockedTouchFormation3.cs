@@ -6,6 +6,7 @@ using Scripts.Client.Common;
 using UnityEngine;
 using UnityEngine.UI;
 using eBottomPanelType = SellaRo.Assets.Scripts.Client.UI.Screens.MainScreen.SubPanelTypes;
+using eBattleFormationType = Assets.Scripts.Client.GamePlay.Abilities.UnitBuffs.BattleFormationBuffs.BattleFormationBuff.BattleFormationType;
 
 
 namespace SellaRo.Assets.Scripts.Client.Common.TutorialModules

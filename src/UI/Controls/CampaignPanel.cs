@@ -3,6 +3,7 @@ using Assets.Scripts.Client.Common.User;
 using Common.Assets.Scripts.Common;
 using SellaRo.Assets.Scripts.Client.Common;
 using SellaRo.Assets.Scripts.Client.UI.Screens;
+using Scripts.Client.UI.BasicControls;
 using Scripts.Client.Common;
 using UnityEngine;
 using UnityEngine.UI;
@@ -63,6 +64,13 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls
             }
 
             MapScrollRect.verticalNormalizedPosition = 0;
+        }
+
+        /// <summary>Opens the daily campaign's info; its Enter shows the day's race on the map.</summary>
+        public void OnDailyCampaignEntryClicked()
+        {
+            StartCoroutine(ScreenStack.Instance.PushScreenNew<DailyCampaignInfoScreen>("Screens/DailyCampaignInfoScreen/Screen",
+                screen => screen.OnEnterClicked = () => SwitchToArea(ClientUserDataManager.Instance.UserData.DailyCampaign.Race, StartUpPosition.Bottom)));
         }
     }
 }

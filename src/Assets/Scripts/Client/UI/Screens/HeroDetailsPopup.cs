@@ -1,4 +1,5 @@
 using SellaRo.Assets.Scripts.Client.UI.BasicControls;
+using SellaRo.Assets.Scripts.Client.UI.Screens;
 using SellaRo.Assets.Scripts.Common.User;
 using Scripts.Client.UI.BasicControls;
 using UnityEngine;
@@ -30,6 +31,8 @@ namespace Assets.Scripts.Client.UI.Screens
         private void Start()
         {
             ButtonClose.onClick.AddListener(() => ScreenStack.Instance.RemoveScreen(this));
+            LevelUpButton.onClick.AddListener(() => StartCoroutine(ScreenStack.Instance.PushScreenNew<HeroLevelUpPopup>(
+                "Screens/HeroLevelUpPopup/Screen", popup => popup.Hero = (UserHeroData)HeroData)));
             UndiscoveredOverlay.SetActive(Undiscovered && !HideUndiscoveredOverlay);
             LevelUpButton.gameObject.SetActive(!Undiscovered);
             UpgradeTierButton.gameObject.SetActive(!Undiscovered);

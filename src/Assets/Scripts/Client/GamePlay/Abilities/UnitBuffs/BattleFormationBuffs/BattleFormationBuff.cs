@@ -12,6 +12,9 @@ namespace Assets.Scripts.Client.GamePlay.Abilities.UnitBuffs.BattleFormationBuff
     {
         public enum BattleFormationType
         {
+            Formation1,
+            Formation2,
+            Formation3
         }
 
         /// <summary>
