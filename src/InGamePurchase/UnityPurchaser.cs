@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using Assets.Scripts.Client.Common;
+using Assets.Scripts.Client.Common.User;
 using SellaRo.Assets.Scripts.Common.ClientRewards;
+using SellaRo.Assets.Scripts.Common.HttpMessages;
 using UnityEngine.Purchasing;
 
 namespace SellaRo.Assets.Scripts.Client.InGamePurchase
@@ -85,12 +88,32 @@ namespace SellaRo.Assets.Scripts.Client.InGamePurchase
             InitializeFailedHandler?.Invoke(error);
         }
 
-        /// <summary>The purchase stays pending until its rewards are collected.</summary>
+        /// <summary>
+        /// The server checks the receipt and grants the product; the purchase stays pending until
+        /// its rewards are collected. A refused receipt or a network error reports a failure.
+        /// </summary>
         public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
         {
             var product = e.purchasedProduct;
             LogHandler?.Invoke("Purchased " + product.definition.id);
-            PurchaseSuccessHandler?.Invoke(product, new List<ClientRewardBase>(), () => _controller.ConfirmPendingPurchase(product));
+            var message = new ValidateInAppPurchaseMessage(new ValidateInAppPurchaseMessage.RequestData
+            {
+                UserId = UserId,
+                ProductId = product.definition.id,
+                Receipt = product.receipt
+            });
+            HttpMessageManager.SendHttpMessage(message, response =>
+            {
+                if (!response.Result)
+                {
+                    PurchaseFailedHandler?.Invoke(product, response.ErrorMessage, null);
+                    return;
+                }
+                var userData = ClientUserDataManager.Instance.UserData;
+                userData.AdRemoved = response.AdRemoved;
+                userData.DoubleStamina = response.DoubleStamina;
+                PurchaseSuccessHandler?.Invoke(product, response.Rewards, () => _controller.ConfirmPendingPurchase(product));
+            }, (error, details) => PurchaseFailedHandler?.Invoke(product, error, null));
             return PurchaseProcessingResult.Pending;
         }
 

@@ -69,6 +69,8 @@ namespace GameServer
             On<CheckForExistingPlatformSpecificUserMessage.RequestData, CheckForExistingPlatformSpecificUserMessage.ResponseData>(nameof(CheckForExistingPlatformSpecificUserMessage), r =>
                 new CheckForExistingPlatformSpecificUserMessage.ResponseData {UserExisted = Users.Values.Any(u => u.UserId != r.UserId && u.PlatformSpecificUserId == r.PlatformSpecificUserId)});
             On<ExchangeDiamondForProductMessage.RequestData, ExchangeDiamondForProductMessage.ResponseData>(nameof(ExchangeDiamondForProductMessage), ExchangeDiamondForProduct);
+            On<ClaimFreeGiftMessage.RequestData, ClaimFreeGiftMessage.ResponseData>(nameof(ClaimFreeGiftMessage), ClaimFreeGift);
+            On<ValidateInAppPurchaseMessage.RequestData, ValidateInAppPurchaseMessage.ResponseData>(nameof(ValidateInAppPurchaseMessage), ValidateInAppPurchase);
             On<UseSpecialOfferMessage.RequestData, UseSpecialOfferMessage.ResponseData>(nameof(UseSpecialOfferMessage), UseSpecialOffer);
             On<RefreshSpecialOfferMessage.RequestData, RefreshSpecialOfferMessage.ResponseData>(nameof(RefreshSpecialOfferMessage), r =>
             {
@@ -133,6 +135,7 @@ namespace GameServer
             }
             user.DailyCampaign.Race = GlobalCommon.CampaignRace.DailyMonday + ((int) today.DayOfWeek + 6) % 7;
             user.DailyCampaign.CountDown = today.AddDays(1) - UtcNow();
+            user.FreeGiftCountDown = FreeGiftCountDown(user.UserId);
 
             var answer = new LoginMessage.LoginMessageResponseData {Result = true, UserData = Copy(user), DailyBonus = bonus};
             Grant(user, bonus);

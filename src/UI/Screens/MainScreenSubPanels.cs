@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using SellaRo.Assets.Scripts.Client.UI.Controls;
 using UnityEngine.UI;
 
 namespace SellaRo.Assets.Scripts.Client.UI.Screens
@@ -16,7 +17,10 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens
             Pvp
         }
 
-        /// <summary>The navigation toggles share one group, as the prefab sets them up.</summary>
+        /// <summary>
+        /// The navigation toggles share one group, and so do the shop's page toggles, as the prefab
+        /// sets them up; the prefab also holds the new player bundle entry.
+        /// </summary>
         private void Awake()
         {
             var group = gameObject.AddComponent<ToggleGroup>();
@@ -25,6 +29,17 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens
                 toggle.group = group;
             }
             NavigationButtons[StartupPanelIndex].isOn = true;
+            var shop = GetSubPanel<OnlineShopPanel>();
+            if (shop != null)
+            {
+                foreach (var toggle in new[] {shop.BundlesToggle, shop.HeroCardPackToggle, shop.ResourcesToggle, shop.DiamondPackToggle})
+                {
+                    toggle.group = shop.group;
+                }
+            }
+            var entry = Placeholders.Create("NewPlayerBundleEntry");
+            entry.transform.SetParent(transform, false);
+            entry.AddComponent<NewPlayerBundleEntry>();
         }
 
         public T GetSubPanel<T>(SubPanelTypes panel) where T : SubPanel

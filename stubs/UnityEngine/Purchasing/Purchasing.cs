@@ -108,6 +108,19 @@ namespace UnityEngine.Purchasing
 
         public static decimal DefaultPrice = 0.99m;
 
+        /// <summary>The store's title and description of a product, keyed like Prices; others show the key.</summary>
+        public static readonly Dictionary<string, string[]> Texts = new Dictionary<string, string[]>
+        {
+            { "diamondpack1", new[] { "Handful of Diamonds (Game)", "100 Diamonds" } },
+            { "diamondpack2", new[] { "Pile of Diamonds (Game)", "550 Diamonds" } },
+            { "diamondpack3", new[] { "Bag of Diamonds (Game)", "1200 Diamonds" } },
+            { "diamondpack4", new[] { "Chest of Diamonds (Game)", "2500 Diamonds" } },
+            { "newplayerbundle", new[] { "New Player Bundle (Game)", "The HW2GO Robot hero" } },
+            { "adremovalbundle", new[] { "Ad Removal (Game)", "No more ads" } },
+            { "adplusstaminabundle", new[] { "Ad Removal + Double Stamina (Game)", "No more ads and double stamina" } },
+            { "doublestaminabundle", new[] { "Double Stamina (Game)", "Double maximum stamina" } },
+        };
+
         /// <summary>Initializes the store with the builder's products and answers the listener at once.</summary>
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
@@ -124,13 +137,14 @@ namespace UnityEngine.Purchasing
         {
             var name = id.Substring(id.LastIndexOf('.') + 1);
             var price = Prices.TryGetValue(name, out var p) ? p : DefaultPrice;
+            var texts = Texts.TryGetValue(name, out var t) ? t : new[] { name, name };
             return new ProductMetadata
             {
                 localizedPrice = price,
                 localizedPriceString = "$" + price.ToString("0.00", CultureInfo.InvariantCulture),
                 isoCurrencyCode = "USD",
-                localizedTitle = name,
-                localizedDescription = name,
+                localizedTitle = texts[0],
+                localizedDescription = texts[1],
             };
         }
 

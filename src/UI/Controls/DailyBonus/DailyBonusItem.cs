@@ -44,6 +44,9 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls.DailyBonus
                     Type = DailyBonusType.RandomHeroCard;
                     Quantity.text = heroCard.Hero.OccupationName;
                     break;
+                case ClientRewardStamina stamina:
+                    Quantity.text = "x " + stamina.Stamina;
+                    break;
             }
         }
     }
