@@ -1,6 +1,6 @@
 using System.Linq;
-using UnityEngine;
 using SellaRo.Assets.Scripts.Client.UI.Controls;
+using UnityEngine;
 using UnityEngine.UI;
 
 namespace SellaRo.Assets.Scripts.Client.UI.Screens
