@@ -16,7 +16,8 @@ using Type = SellaRo.Assets.Scripts.Client.Common.TutorialManager.TutorialType;
 namespace Game.Tests
 {
     /// <summary>Tutorials and story dialogues, on MainScreen after a first launch.</summary>
-    public partial class StartTests
+    [Collection("Engine")]
+    public class TutorialTests : GameTest
     {
         static TutorialManager Tutorials => TutorialManager.Instance;
 
