@@ -71,7 +71,7 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens
 
                 this.oldMaxStamina.text = oldMaxStaminaInt.ToString();
                 this.newMaxStamina.text = newMaxStaminaInt.ToString();
-                this.title.LocalizedKey = "UI.MaxStaminaIncreased";
+                this.title.TextKey = "UI.MaxStaminaIncreased";
                 // The title text takes the new cap as its only format parameter.
                 this.title.Parameters = new object[]
                 {

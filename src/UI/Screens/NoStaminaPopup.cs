@@ -5,7 +5,6 @@ using SellaRo.Assets.Scripts.Client.GamePlay.PendingActions;
 using SellaRo.Assets.Scripts.Client.UI.BasicControls;
 using SellaRo.Assets.Scripts.Client.UI.Common;
 using SellaRo.Assets.Scripts.Client.UI.Controls;
-using SellaRo.Assets.Scripts.Common.EventParams;
 using SellaRo.Assets.Scripts.Common.HttpMessages;
 using Scripts.Client.Common;
 using Scripts.Client.UI.BasicControls;

@@ -53,6 +53,7 @@ namespace Scripts.Client.GamePlay.Hero
             writer.Write(OccupationMap.Count);
             foreach (var occupation in OccupationMap.Values)
                 occupation.Serialize(writer);
+            SerializeAbilities(writer);
         }
 
         public void Deserialize(BinaryReader reader)
@@ -65,6 +66,7 @@ namespace Scripts.Client.GamePlay.Hero
                 occupation.Deserialize(reader);
                 OccupationMap.Add(occupation.OccupationName, occupation);
             }
+            DeserializeAbilities(reader);
         }
     }
 }
