@@ -19,15 +19,14 @@ using Object = UnityEngine.Object;
 namespace Game.Tests
 {
     /// <summary>The start, run as a player runs it, against the game server stand-in on 127.0.0.1.</summary>
-    [Collection("Engine")]
-    public class StartTests : EngineTest
+    public abstract class GameTest : EngineTest
     {
         readonly string _settingsFile = Path.Combine(Path.GetTempPath(), "remote-" + Guid.NewGuid() + ".json");
         readonly string _oldSettingsFile = RemoteSettings.FilePath;
         readonly string _url;
-        GameServer.Server _server;
+        protected GameServer.Server _server;
 
-        public StartTests()
+        protected GameTest()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -51,27 +50,27 @@ namespace Game.Tests
             base.Dispose();
         }
 
-        void StartServer()
+        protected void StartServer()
         {
             _server = new GameServer.Server(_url);
             _server.Start();
         }
 
-        static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
+        protected static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
 
-        static T WaitFor<T>() where T : Object
+        protected static T WaitFor<T>() where T : Object
         {
             Assert.True(EngineLoop.RunUntil(() => Find<T>() != null, 20), typeof(T).Name + " did not show");
             EngineLoop.Step();
             return Find<T>();
         }
 
-        static Button ButtonOf(Component screen, string name) =>
+        protected static Button ButtonOf(Component screen, string name) =>
             screen.GetComponentsInChildren<Button>().Single(b => b.gameObject.name == name);
 
-        static void Launch() => new GameObject("TitleSceneStartup").AddComponent<TitleSceneStartup>();
+        protected static void Launch() => new GameObject("TitleSceneStartup").AddComponent<TitleSceneStartup>();
 
-        static void AgreeToTerms()
+        protected static void AgreeToTerms()
         {
             var terms = WaitFor<TermsAndConditionsPopup>();
             terms.GetComponentsInChildren<Toggle>().Single().isOn = true;
@@ -79,7 +78,7 @@ namespace Game.Tests
         }
 
         /// <summary>A first launch through the terms and the introduction, the daily bonus closed.</summary>
-        static MainScreen LaunchToMainScreen()
+        protected static MainScreen LaunchToMainScreen()
         {
             Launch();
             AgreeToTerms();
@@ -90,7 +89,11 @@ namespace Game.Tests
             EngineLoop.Run(1);
             return main;
         }
+    }
 
+    [Collection("Engine")]
+    public class StartTests : GameTest
+    {
         [Fact]
         public void FirstLaunchWaitsForTheTermsThenLogsInANewUserAndShowsTheIntroductionAndTheDailyBonus()
         {

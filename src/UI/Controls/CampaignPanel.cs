@@ -2,8 +2,11 @@ using System.Collections.Generic;
 using Assets.Scripts.Client.Common.User;
 using Common.Assets.Scripts.Common;
 using SellaRo.Assets.Scripts.Client.Common;
+using SellaRo.Assets.Scripts.Client.UI.BasicControls;
 using SellaRo.Assets.Scripts.Client.UI.Screens;
 using Scripts.Client.Common;
+using Scripts.Client.GamePlay;
+using Scripts.Client.UI.BasicControls;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -22,6 +25,8 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls
 
         public ScrollRect MapScrollRect;
         public GameObject LevelButtonsParent;
+        public Button ButtonSwitchArea;
+        public Button ButtonDailyCampaign;
 
         public GlobalCommon.CampaignRace CurrentArea { get; private set; }
 
@@ -29,6 +34,11 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls
 
         private void Start()
         {
+            ButtonSwitchArea.onClick.AddListener(() => StartCoroutine(ScreenStack.Instance.PushScreenNew<SwitchCampaignAreaScreen>(
+                "Screens/SwitchCampaignAreaScreen/Screen", screen => screen.StarUpArea = CurrentArea)));
+            ButtonDailyCampaign.onClick.AddListener(() => StartCoroutine(ScreenStack.Instance.PushScreenNew<DailyCampaignInfoScreen>(
+                "Screens/DailyCampaignInfoScreen/Screen",
+                screen => screen.OnEnterClicked = () => SwitchToArea(ClientUserDataManager.Instance.UserData.DailyCampaign.Race, StartUpPosition.Bottom))));
             SwitchToArea(ClientUserDataManager.Instance.UserData.Campaign.Race, StartUpPosition.Bottom);
         }
 
@@ -58,11 +68,41 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls
                 var anchor = levelButton.GetComponent<CampaignLevelAnchor>();
                 anchor.Area = area;
                 anchor.LevelOrder = order;
-                levelButton.GetComponent<Button>().interactable = area < campaign.Race || area == campaign.Race && order <= campaign.LevelOrder;
+                var button = levelButton.GetComponent<Button>();
+                button.interactable = area >= GlobalCommon.CampaignRace.DailyMonday || area < campaign.Race || area == campaign.Race && order <= campaign.LevelOrder;
+                button.onClick.AddListener(() => StartLevel(anchor.Area, anchor.LevelOrder));
                 _levelButtons.Add(levelButton.gameObject);
             }
 
             MapScrollRect.verticalNormalizedPosition = 0;
+        }
+
+        /// <summary>
+        /// A level's button: with no stamina left it opens the no-stamina popup; otherwise it spends
+        /// one stamina and makes the level the current fight's.
+        /// </summary>
+        public void StartLevel(GlobalCommon.CampaignRace area, int levelOrder)
+        {
+            if (ClientUserDataManager.Instance.UserData.CurrentStamina == 0)
+            {
+                StartCoroutine(ScreenStack.Instance.PushScreenNew<NoStaminaPopup>("Screens/NoStaminaPopup/Screen", popup =>
+                {
+                    popup.ExchangeSmallStaminaRefillClicked = () => OpenShop(MainScreen.Instance.GetSubPanel<OnlineShopPanel>((int) MainScreen.SubPanelTypes.Shop).ResourcesToggle);
+                    popup.GoToShopClicked = () => OpenShop(MainScreen.Instance.GetSubPanel<OnlineShopPanel>((int) MainScreen.SubPanelTypes.Shop).DiamondPackToggle);
+                    popup.PurchaseDoubleStaminaClicked = product =>
+                        LoadingCircle.Create("Menu", "Common/Controls/LoadingCircle", OnlineShopPanel.BuyRealMoneyProduct(product));
+                }));
+                return;
+            }
+            UserStaminaManager.Instance.DedecutStamina();
+            GamePlayContext.CurrentFightRace = area;
+            GamePlayContext.CurrentFightLevelOrder = levelOrder;
+        }
+
+        private static void OpenShop(Toggle tab)
+        {
+            tab.isOn = true;
+            MainScreen.Instance.FocusOnSubPanel((int) MainScreen.SubPanelTypes.Shop);
         }
     }
 }

@@ -58,6 +58,12 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls
     public class HeroCardItem : MonoBehaviour
     {
         public UserHeroData Hero;
+        public Button ButtonInfo;
+
+        private void Start()
+        {
+            ButtonInfo.onClick.AddListener(OnButtonInfoClicked);
+        }
 
         private CardSelectionPanel Panel => GetComponentInParent<CardSelectionPanel>();
 

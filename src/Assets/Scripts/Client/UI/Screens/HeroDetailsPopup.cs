@@ -1,5 +1,9 @@
 using SellaRo.Assets.Scripts.Client.UI.BasicControls;
+using SellaRo.Assets.Scripts.Client.UI.Common;
+using SellaRo.Assets.Scripts.Client.UI.Screens;
 using SellaRo.Assets.Scripts.Common.User;
+using Scripts.Client.Common;
+using Scripts.Client.GamePlay.Hero;
 using Scripts.Client.UI.BasicControls;
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,6 +21,7 @@ namespace Assets.Scripts.Client.UI.Screens
         public Button LevelUpButton;
         public Button UpgradeTierButton;
         public Button ButtonClose;
+        public Button ButtonBackgroundInfo;
 
         public HeroData HeroData;
         public bool Undiscovered;
@@ -33,6 +38,15 @@ namespace Assets.Scripts.Client.UI.Screens
             UndiscoveredOverlay.SetActive(Undiscovered && !HideUndiscoveredOverlay);
             LevelUpButton.gameObject.SetActive(!Undiscovered);
             UpgradeTierButton.gameObject.SetActive(!Undiscovered);
+            ButtonBackgroundInfo.onClick.AddListener(() => StartCoroutine(ScreenStack.Instance.PushScreenNew<HeroBackgroundInfoPopup>(
+                "Screens/HeroBackgroundInfoPopup/Screen", popup => popup.Setup(HeroData.OccupationName))));
+            var slotCount = HeroFactory.Instance.GetHeroOccupation(HeroData.OccupationName).AbilitySlots.Count;
+            for (var slot = 0; slot < slotCount; slot++)
+            {
+                var panel = ResourceManager.InstantiateRectTransformPrefab("Menu", "HeroDetailsPopup/AbilityPanel", AbilityPanelParent, Vector2.zero);
+                panel.name = "AbilityPanel" + slot;
+                panel.GetComponent<HeroAbilityPanel>().Setup(HeroData, slot, !Undiscovered);
+            }
         }
     }
 }
