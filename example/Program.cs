@@ -15,7 +15,7 @@ using UnityEngine.UI;
 
 public static class Program
 {
-    const string Help = "commands: tap PATH | type PATH TEXT | back | wait SECONDS | show | quit";
+    const string Help = "commands: tap PATH | type PATH TEXT | back | wait SECONDS | pause SECONDS | show | quit";
 
     public static void Main(string[] args)
     {
@@ -57,6 +57,7 @@ public static class Program
                 case "quit": return;
                 case "show": Show(); continue;
                 case "wait": Frames(float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture)); continue;
+                case "pause" when parts.Length > 1: EngineLoop.Pause(float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture)); break;
                 case "back": Input.PressKey(KeyCode.Escape); break;
                 case "tap" when parts.Length > 1: Tap(string.Join(" ", parts.Skip(1))); break;
                 case "type" when parts.Length > 2: Type(parts[1], parts[2]); break;

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 namespace SellaRo.Assets.Scripts.Client.Common
@@ -11,18 +10,18 @@ namespace SellaRo.Assets.Scripts.Client.Common
     {
         protected double PausedSeconds;
 
-        private DateTime _pausedAt;
+        private float? _pausedAt;
 
         private void OnApplicationPause(bool paused)
         {
             if (paused)
             {
-                _pausedAt = DateTime.UtcNow;
+                _pausedAt = Time.realtimeSinceStartup;
             }
-            else if (_pausedAt != default(DateTime))
+            else if (_pausedAt.HasValue)
             {
-                PausedSeconds += (DateTime.UtcNow - _pausedAt).TotalSeconds;
-                _pausedAt = default(DateTime);
+                PausedSeconds += Time.realtimeSinceStartup - _pausedAt.Value;
+                _pausedAt = null;
             }
         }
     }

@@ -13,8 +13,18 @@ namespace Assets.SmartLocalization.Scripts.uGUI
 
         public TMP_Text Text => _text != null ? _text : _text = GetComponent<TMP_Text>() ?? gameObject.AddComponent<TMP_Text>();
 
-        /// <summary>Format arguments for the text; set them before TextKey.</summary>
-        public object[] Parameters { get; set; }
+        object[] _parameters;
+
+        /// <summary>Format arguments for the text; setting them redraws a text that has its key.</summary>
+        public object[] Parameters
+        {
+            get => _parameters;
+            set
+            {
+                _parameters = value;
+                if (!string.IsNullOrEmpty(localizedKey)) OnChangeLanguage(LanguageManager.Instance);
+            }
+        }
 
         public string TextKey
         {

@@ -111,7 +111,7 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime => deltaTime;
         public static float unscaledTime => time;
-        public static float realtimeSinceStartup => time;
+        public static float realtimeSinceStartup => time + pausedTime;
         public static float timeScale { get; set; } = 1;
         public static int frameCount { get; internal set; }
     }
