@@ -91,11 +91,15 @@ public static class Program
 
     static string PathOf(Transform t) => t.parent == null ? t.gameObject.name : PathOf(t.parent) + "/" + t.gameObject.name;
 
+    /// <summary>The object at PATH; "PATH#n" is the n-th of several objects at the same path.</summary>
     static GameObject Find(string path)
     {
+        var hash = path.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(path.Substring(hash + 1), out var nth)) path = path.Substring(0, hash);
+        else nth = 1;
         var found = EngineLoop.Roots.SelectMany(r => r.GetComponentsInChildren<Transform>())
             .Where(t => t.gameObject.activeInHierarchy && (PathOf(t) == path || PathOf(t).EndsWith("/" + path)))
-            .OrderBy(t => t.GetComponents<Selectable>().Any() ? 0 : 1).FirstOrDefault();
+            .OrderBy(t => t.GetComponents<Selectable>().Any() ? 0 : 1).Skip(nth - 1).FirstOrDefault();
         if (found == null) Console.WriteLine("nothing active at " + path);
         return found?.gameObject;
     }
@@ -131,6 +135,8 @@ public static class Program
                 Text x when !string.IsNullOrEmpty(x.text) => $"\"{x.text}\"",
                 TMP_Text x when !string.IsNullOrEmpty(x.text) => $"\"{x.text}\"",
                 Slider s => $"bar {s.value:0.##}",
+                Image m when m.overrideSprite != null => $"image {m.overrideSprite.name}",
+                SellaRo.Assets.Scripts.Client.UI.BasicControls.SlideToggle w => $"switch {(w.IsOn ? "on" : "off")}",
                 _ => null
             }).Where(p => p != null).ToList();
             if (parts.Count > 0) Console.WriteLine($"{PathOf(t)}: {string.Join(", ", parts)}");

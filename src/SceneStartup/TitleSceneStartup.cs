@@ -5,6 +5,7 @@ using SellaRo.Assets.Scripts.Client.Common.User;
 using SellaRo.Assets.Scripts.Client.FacebookUtils;
 using SellaRo.Assets.Scripts.Client.UI.Screens;
 using Scripts.Client.UI.BasicControls;
+using SmartLocalization;
 using UnityEngine;
 
 namespace SellaRo.Assets.Scripts.Client.SceneStartup
@@ -45,6 +46,7 @@ namespace SellaRo.Assets.Scripts.Client.SceneStartup
             Create<TapjoyOfferWallManager>();
             Create<AppsFlyerObject>();
             Create<MyFacebookManagerAndroid>();
+            LanguageManager.Instance.ChangeLanguage(PlayerPrefs.GetString("CurrentLanguage", LanguageManager.DefaultLanguage));
         }
 
         /// <summary>Instantiates the object's prefab from Resources/Persistent and keeps it across scene loads.</summary>

@@ -271,6 +271,7 @@ namespace UnityEngine
                         }
                     }
                 }
+            GroupToggles(c);
         }
 
         static bool IsSceneType(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
