@@ -147,6 +147,17 @@ namespace SellaRo.Assets.Scripts.Client.FacebookUtils
 
         public void ShowAppRequest(Action<string> onRequestSucceeded, Action<string> onRequestFailed)
         {
+            FB.AppRequest(MyAppUrlLink, callback: result =>
+            {
+                if (!string.IsNullOrEmpty(result.Error))
+                {
+                    onRequestFailed?.Invoke(result.Error);
+                }
+                else
+                {
+                    onRequestSucceeded?.Invoke(result.RequestId);
+                }
+            });
         }
 
         // Use this for initialization

@@ -22,14 +22,16 @@ namespace Facebook.Unity
     }
     public interface IShareResult : IResult { string PostId { get; } }
     public interface IAppInviteResult : IResult { }
+    public interface IAppRequestResult : IResult { string RequestId { get; } }
 
-    sealed class Result : ILoginResult, IGraphResult, IShareResult, IAppInviteResult
+    sealed class Result : ILoginResult, IGraphResult, IShareResult, IAppInviteResult, IAppRequestResult
     {
         public string Error { get; set; }
         public AccessToken AccessToken { get; set; }
         public IDictionary<string, object> ResultDictionary { get; set; } = new Dictionary<string, object>();
         public Texture2D Texture { get; set; }
         public string PostId { get; set; }
+        public string RequestId { get; set; }
     }
 
     public class AccessToken
@@ -82,6 +84,10 @@ namespace Facebook.Unity
 
         public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null) =>
             callback?.Invoke(new Result { PostId = Guid.NewGuid().ToString("N") });
+
+        /// <summary>The request reaches the friends the player picks: it reports sent.</summary>
+        public static void AppRequest(string message, string title = "", FacebookDelegate<IAppRequestResult> callback = null) =>
+            callback?.Invoke(IsLoggedIn ? new Result { RequestId = Guid.NewGuid().ToString("N") } : new Result { Error = "Not logged in" });
 
         public static class Mobile
         {

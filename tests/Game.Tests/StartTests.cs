@@ -25,7 +25,7 @@ namespace Game.Tests
         readonly string _settingsFile = Path.Combine(Path.GetTempPath(), "remote-" + Guid.NewGuid() + ".json");
         readonly string _oldSettingsFile = RemoteSettings.FilePath;
         readonly string _url;
-        GameServer.Server _server;
+        internal GameServer.Server _server;
 
         public StartTests()
         {
@@ -57,19 +57,19 @@ namespace Game.Tests
             _server.Start();
         }
 
-        static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
+        internal static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
 
-        static T WaitFor<T>() where T : Object
+        internal static T WaitFor<T>() where T : Object
         {
             Assert.True(EngineLoop.RunUntil(() => Find<T>() != null, 20), typeof(T).Name + " did not show");
             EngineLoop.Step();
             return Find<T>();
         }
 
-        static Button ButtonOf(Component screen, string name) =>
+        internal static Button ButtonOf(Component screen, string name) =>
             screen.GetComponentsInChildren<Button>().Single(b => b.gameObject.name == name);
 
-        static void Launch() => new GameObject("TitleSceneStartup").AddComponent<TitleSceneStartup>();
+        internal static void Launch() => new GameObject("TitleSceneStartup").AddComponent<TitleSceneStartup>();
 
         static void AgreeToTerms()
         {
@@ -79,7 +79,7 @@ namespace Game.Tests
         }
 
         /// <summary>A first launch through the terms and the introduction, the daily bonus closed.</summary>
-        static MainScreen LaunchToMainScreen()
+        internal static MainScreen LaunchToMainScreen()
         {
             Launch();
             AgreeToTerms();
