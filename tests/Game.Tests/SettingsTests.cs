@@ -1,10 +1,20 @@
 using System;
 using System.Linq;
+using System.Text;
+using Assets.App42;
+using Assets.Scripts.Client.Common.App42Cloud;
+using com.shephertz.app42.paas.sdk.csharp;
+using com.shephertz.app42.paas.sdk.csharp.game;
+using com.shephertz.app42.paas.sdk.csharp.user;
+using SellaRo.Assets.Scripts.Client.Common.App42Cloud;
+using SellaRo.Assets.Scripts.Common.ClientRewards;
+using App42User = com.shephertz.app42.paas.sdk.csharp.user.User;
 using Assets.Scripts.Client.Audio;
 using Assets.Scripts.Client.Common.User;
 using Facebook.Unity;
 using SellaRo.Assets.Scripts.Client.Profile;
 using SellaRo.Assets.Scripts.Client.UI.Controls;
+using SellaRo.Assets.Scripts.Client.UI.Controls.Leaderboard;
 using SellaRo.Assets.Scripts.Client.UI.Screens;
 using SellaRo.Assets.Scripts.Common;
 using SellaRo.Assets.Scripts.Common.User;
@@ -143,6 +153,98 @@ namespace Game.Tests
             Tap(settings.ButtonFacebook);
             Assert.False(FB.IsLoggedIn);
             Assert.Equal("UI.Common.Disconnected", settings.ButtonFacebookText.TextKey);
+        }
+
+        static void BuildTitleScene(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
+        {
+            if (scene.name == "TitleScene") Launch();
+        }
+
+        static void SignInToGooglePlay(SettingsScreen settings, string account)
+        {
+            Tap(settings.ButtonGooglePlayGames);
+            Assert.Equal("UI.Common.Disconnected", settings.ButtonGooglePlayGamesText.TextKey);
+            Social.TestUserId = account;
+            Tap(settings.ButtonGooglePlayGames);
+        }
+
+        [Fact]
+        public void GooglePlayLinksANewAccountAndSwitchesBackToAnExistingOneThroughTheTitleScene()
+        {
+            LaunchToMainScreen();
+            var first = Me.UserId;
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += BuildTitleScene;
+            try
+            {
+                SignInToGooglePlay(OpenSettings(), "second-account");
+                Assert.True(EngineLoop.RunUntil(() => Me.UserId != first, 20));
+                Assert.Equal("second-account", _game._server.Users[Me.UserId].PlatformSpecificUserId);
+
+                ScreenStack.Instance.StartCoroutine(ScreenStack.Instance.PushScreenNew<SettingsScreen>("Screens/SettingsScreen/Screen"));
+                SignInToGooglePlay(WaitFor<SettingsScreen>(), "local-test-user");
+                var popup = WaitFor<Popup>();
+                Assert.Equal("ErrorMessage.YouCanSwitchAccountLater", popup.Contents);
+                popup.ButtonClose.onClick.Invoke();
+                Assert.True(EngineLoop.RunUntil(() => Me.UserId == first, 20));
+                Assert.Equal(2, _game._server.Users.Count);
+            }
+            finally
+            {
+                UnityEngine.SceneManagement.SceneManager.sceneLoaded -= BuildTitleScene;
+            }
+        }
+
+        static void SaveScore(LeaderboardType board, string userName, string nickname, double score)
+        {
+            var users = new UserService();
+            users.CreateUser(userName, userName, userName + "@test", new App42CallbackItemBase(null, null));
+            var user = new App42User { userName = userName };
+            user.GetProfile().SetFirstName(Convert.ToBase64String(Encoding.UTF8.GetBytes(nickname)));
+            users.CreateOrUpdateProfile(user, new App42CallbackItemBase(null, null));
+            new ScoreBoardService().SaveUserScore(App42ClientManager.GetLeaderboardName(board), userName, score, new App42CallbackItemBase(null, null));
+        }
+
+        [Fact]
+        public void SocialPanelCyclesTheLeaderboardsShowsTheirScoresAtMostOnceAMinuteAndPaysPendingRewards()
+        {
+            var main = LaunchToMainScreen();
+            var reward = new UserPendingRewardData { Id = 1, RewardSource = ClientRewardBase.RewardSource.LeaderboardThreeDaysWinFight, RewardSourceExtra = "1", RewardType = ClientRewardBase.RewardType.Diamond, Quantity = 100 };
+            _game._server.Users[Me.UserId].UserPendingRewards.Add(reward);
+            Me.UserPendingRewards.Add(reward);
+            SaveScore(LeaderboardType.ThreeDaysTotalComboCount, "rival", "Rival", 50);
+            SaveScore(LeaderboardType.ThreeDaysTotalComboCount, App42Common.GetUserName(Me.UserId), "Me", 10);
+            var diamonds = Me.InventoryData.Diamond;
+
+            main.NavigationButtons[3].isOn = true;
+            var pending = WaitFor<PendingRewardScreen>();
+            pending.ButtonCollect.onClick.Invoke();
+            Closes<PendingRewardScreen>();
+            Assert.Equal(diamonds + 100, Me.InventoryData.Diamond);
+            Assert.Empty(_game._server.Users[Me.UserId].UserPendingRewards);
+
+            var social = main.GetSubPanel<SocialPanel>(MainScreen.SubPanelTypes.Social);
+            LeaderboardScorePanel[] Rows()
+            {
+                for (var i = 0; i < 3 && social.LeaderboardName.TextKey != "UI.Leaderboard.TotalCombo"; i++)
+                {
+                    social.ButtonNext.onClick.Invoke();
+                    EngineLoop.Run(1);
+                }
+                Assert.Equal("UI.Leaderboard.TotalCombo", social.LeaderboardName.TextKey);
+                return social.LeaderboardParent.GetComponentsInChildren<LeaderboardScorePanel>();
+            }
+            var rows = Rows();
+            Assert.Equal(new[] { "Rival", "Me" }, rows.Select(r => r.UserName.text));
+            Assert.Equal(new[] { "50", "10" }, rows.Select(r => r.UserScore.text));
+            Assert.True(rows[1].IsMe && rows[1].Rank2nd.gameObject.activeSelf);
+
+            SaveScore(LeaderboardType.ThreeDaysTotalComboCount, "newcomer", "Newcomer", 30);
+            social.ButtonNext.onClick.Invoke();
+            EngineLoop.Run(1);
+            Assert.Equal(2, Rows().Length);
+
+            social.ButtonRewards.onClick.Invoke();
+            WaitFor<LeaderboardRewardsScreen>();
         }
 
         [Fact]
