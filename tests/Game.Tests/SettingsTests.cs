@@ -155,6 +155,29 @@ namespace Game.Tests
             Assert.Equal("UI.Common.Disconnected", settings.ButtonFacebookText.TextKey);
         }
 
+        [Fact]
+        public void AFacebookAccountLinkedToAnotherPlayerShowsThePopupAndSignsOut()
+        {
+            LaunchToMainScreen();
+            var first = OpenSettings();
+            Tap(first.ButtonFacebook);
+            Assert.True(EngineLoop.RunUntil(() => first.ButtonFacebookText.TextKey == "UI.Common.Connected", 10));
+            FB.LogOut();
+            PlayerPrefs.DeleteAll();
+            EngineLoop.Reset();
+            Social.TestUserId = null;
+            GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
+            StartupScreen.PlatformSpecificUserId = string.Empty;
+            LaunchToMainScreen();
+
+            var settings = OpenSettings();
+            Tap(settings.ButtonFacebook);
+            Assert.Equal("ErrorMessage.ConnectToFacebookFailed", WaitFor<Popup>().Contents);
+            Assert.False(FB.IsLoggedIn);
+            Assert.Equal("UI.Common.Disconnected", settings.ButtonFacebookText.TextKey);
+            Assert.Equal(2, _game._server.Users.Count);
+        }
+
         static void BuildTitleScene(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
         {
             if (scene.name == "TitleScene") Launch();
