@@ -392,6 +392,7 @@ namespace GameServer
                 campaign.LevelOrder++;
             else if (firstTime && CampaignLevels.ContainsKey(r.Race + 1))
                 user.Campaign = new UserCampaignData {Race = r.Race + 1, LevelOrder = 1};
+            PostWinToLeaderboards(user.UserId, rewards);
             return new ReportCampaignFightEndMessage.ResponseData {Result = true, Rewards = rewards, Campaign = user.Campaign};
         }
 

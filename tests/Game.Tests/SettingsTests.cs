@@ -10,6 +10,7 @@ using SellaRo.Assets.Scripts.Client.Common.App42Cloud;
 using SellaRo.Assets.Scripts.Common.ClientRewards;
 using App42User = com.shephertz.app42.paas.sdk.csharp.user.User;
 using Assets.Scripts.Client.Audio;
+using Assets.Scripts.Client.Common;
 using Assets.Scripts.Client.Common.User;
 using Facebook.Unity;
 using SellaRo.Assets.Scripts.Client.Profile;
@@ -268,6 +269,21 @@ namespace Game.Tests
 
             social.ButtonRewards.onClick.Invoke();
             WaitFor<LeaderboardRewardsScreen>();
+        }
+
+        [Fact]
+        public void EachWonFightAddsOneToThePlayersVictoriesOnTheLeaderboard()
+        {
+            LaunchToMainScreen();
+            for (var fight = 1; fight <= 2; fight++)
+            {
+                var reported = false;
+                OnlineUserDataAdapter.ReportCampaignFightEnd(fight, CampaignRace.Area1, 1, true, true, r => reported = true, r => Assert.Fail(r.ErrorMessage), (e, d) => Assert.Fail(e), () => Assert.Fail("timeout"));
+                Assert.True(EngineLoop.RunUntil(() => reported, 10));
+            }
+            com.shephertz.app42.paas.sdk.csharp.game.Game mine = null;
+            App42ClientManager.Instance.GetMyScoreAndRanking(LeaderboardType.ThreeDaysWinFight, g => mine = g, ex => Assert.Fail(ex.Message));
+            Assert.Equal(2, mine.scoreList.Single().GetValue());
         }
 
         [Fact]
