@@ -117,12 +117,16 @@ public static class Program
         input.onEndEdit.Invoke(text);
     }
 
-    /// <summary>Prints the active objects that show something: texts, images with a sprite, toggles, buttons, inputs.</summary>
+    static bool Hidden(Transform t) => t != null && (t.gameObject.GetComponents<CanvasGroup>().Any(g => g.alpha == 0 && !g.blocksRaycasts) || Hidden(t.parent));
+
+    /// <summary>Prints the active objects that show something: texts, images with a sprite, toggles, buttons, inputs;
+    /// not those under a CanvasGroup that is transparent and lets taps through.</summary>
     static void Show()
     {
         foreach (var t in EngineLoop.Roots.SelectMany(r => r.GetComponentsInChildren<Transform>()))
         {
             var go = t.gameObject;
+            if (Hidden(t)) continue;
             var parts = go.GetComponents<Component>().Select(c => c switch
             {
                 InputField i => $"input \"{i.text}\"",

@@ -3,6 +3,8 @@ using SellaRo.Assets.Scripts.Client.Common;
 using SellaRo.Assets.Scripts.Client.Common.Helpers;
 using SellaRo.Assets.Scripts.Client.Common.User;
 using SellaRo.Assets.Scripts.Client.FacebookUtils;
+using SellaRo.Assets.Scripts.Client.UI;
+using SellaRo.Assets.Scripts.Client.UI.Controls;
 using SellaRo.Assets.Scripts.Client.UI.Screens;
 using Scripts.Client.UI.BasicControls;
 using UnityEngine;
@@ -45,6 +47,8 @@ namespace SellaRo.Assets.Scripts.Client.SceneStartup
             Create<TapjoyOfferWallManager>();
             Create<AppsFlyerObject>();
             Create<MyFacebookManagerAndroid>();
+            Create<SystemMessageBar>();
+            Create<LogPanel>();
         }
 
         /// <summary>Instantiates the object's prefab from Resources/Persistent and keeps it across scene loads.</summary>

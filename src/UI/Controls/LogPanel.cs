@@ -1,6 +1,5 @@
 namespace SellaRo.Assets.Scripts.Client.UI.Controls
 {
-    using SellaRo.Assets.Scripts.Client.Analytics;
     using SellaRo.Assets.Scripts.Common;
 
     using TMPro;

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using SellaRo.Assets.Scripts.Client.UI;
 using SellaRo.Assets.Scripts.Client.UI.BasicControls;
 using SellaRo.Assets.Scripts.Client.UI.Screens;
 using Scripts.Client.Common;
@@ -27,7 +28,7 @@ namespace Scripts.Client.UI.BasicControls
             {
                 if (_instance == null)
                 {
-                    _instance = new GameObject("ScreenStack").AddComponent<ScreenStack>();
+                    _instance = new GameObject("ScreenStack", typeof(FixCanvasSizeOnIPhoneX)).AddComponent<ScreenStack>();
                 }
 
                 return _instance;
