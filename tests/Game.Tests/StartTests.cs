@@ -20,7 +20,7 @@ namespace Game.Tests
 {
     /// <summary>The start, run as a player runs it, against the game server stand-in on 127.0.0.1.</summary>
     [Collection("Engine")]
-    public class StartTests : EngineTest
+    public partial class StartTests : EngineTest
     {
         readonly string _settingsFile = Path.Combine(Path.GetTempPath(), "remote-" + Guid.NewGuid() + ".json");
         readonly string _oldSettingsFile = RemoteSettings.FilePath;
