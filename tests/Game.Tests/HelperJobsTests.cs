@@ -44,7 +44,10 @@ namespace Game.Tests
             new GameObject("HandleBackButtonOnAndroid").AddComponent<HandleBackButtonOnAndroid>();
             var closed = 0;
             ScreenStack.Instance.PopupNoCloseButton("Contents", onClose: () => closed++);
+            Assert.False(ScreenStack.Instance.GetEscapableScreenOnTop().CanEscape);
+            PressBack();
             EngineLoop.Run(0.5f);
+            Assert.NotNull(ScreenStack.Instance.TopScreen);
             var tooltip = new GameObject("ToolTip").AddComponent<ToolTipPopup>();
 
             var dialogue = Placeholders.Create("DialogueManager").AddComponent<DialogueManager>();
@@ -52,7 +55,7 @@ namespace Game.Tests
             var assets = Application.dataPath;
             var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "assets-" + Guid.NewGuid(), "Resources", "Dialogues"));
             File.WriteAllText(Path.Combine(folder.FullName, "Talk.json"), "{\"nodes\":[{\"tag\":\"Odin\",\"extraData\":\"Odin\",\"npcComment\":[\"Hello\"]}]}");
-            Application.dataPath = folder.Parent.Parent.FullName;
+            Application.dataPath = folder.Parent.Parent.CreateSubdirectory("GameResources").Parent.FullName;
             dialogue.BeginDialogue("Talk");
             Application.dataPath = assets;
             folder.Parent.Parent.Delete(true);
