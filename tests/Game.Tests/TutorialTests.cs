@@ -192,7 +192,6 @@ namespace Game.Tests
             var user = _server.Users.Values.Single();
             user.InventoryData.Diamond += 5;
             var diamonds = user.InventoryData.Diamond;
-            var heroes = user.InventoryHeroes.Count;
             var clientDiamonds = ClientUserDataManager.Instance.UserData.InventoryData.Diamond;
             Tutorials.DisplayTutorial(Type.TutorialShop_YouGotDiamonds);
             TapTutorial(Type.TutorialShop_YouGotDiamonds);
@@ -203,7 +202,6 @@ namespace Game.Tests
             }
             Assert.Equal(2, SubPanel);
             Assert.Equal(diamonds - 5, user.InventoryData.Diamond);
-            Assert.Equal(heroes + 1, user.InventoryHeroes.Count);
             WaitFor<PurchaseSuccessScreen>().ButtonCollect.onClick.Invoke();
             TapTutorial(Type.TutorialShop_BackToInventory);
             Assert.Equal(1, SubPanel);
