@@ -13,6 +13,8 @@ using Assets.Scripts.Client.Audio;
 using Assets.Scripts.Client.Common;
 using Assets.Scripts.Client.Common.User;
 using Facebook.Unity;
+using SellaRo.Assets.Scripts.Client.Common;
+using SellaRo.Assets.Scripts.Client.Common.TutorialModules;
 using SellaRo.Assets.Scripts.Client.Profile;
 using SellaRo.Assets.Scripts.Client.UI.Controls;
 using SellaRo.Assets.Scripts.Client.UI.Controls.Leaderboard;
@@ -290,6 +292,18 @@ namespace Game.Tests
             LaunchToMainScreen();
             Tap(OpenSettings().ButtonRestorePurchases);
             Assert.Equal("Your purchases have been restored.", WaitFor<Popup>().ContentTextBox.text);
+        }
+
+        [Fact]
+        public void TheTutorialListReplaysTheChosenTutorial()
+        {
+            LaunchToMainScreen();
+            Tap(OpenSettings().ButtonViewTutorials);
+            var list = WaitFor<TutorialListScreen>();
+            list.TutorialsParent.GetComponentsInChildren<Button>()[1].onClick.Invoke();
+            var tutorial = WaitFor<TutorialMultipleScreens>();
+            Assert.Equal("tutorials.Tutorial_1_2(Clone)", tutorial.gameObject.name, true);
+            Assert.True(TutorialManager.Instance.TutorialViewed(TutorialManager.TutorialType.Tutorial_1_2));
         }
 
         [Fact]
