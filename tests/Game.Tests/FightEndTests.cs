@@ -105,6 +105,23 @@ namespace Game.Tests
             WaitFor<MainScreen>();
         }
 
+        [Fact]
+        public void AVictoryReportThatTimesOutOffersRetryWhichSendsItAgain()
+        {
+            EnterFight();
+            var user = _server.Users.Values.Single();
+            _server.Dispose();
+            var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, new System.Uri(_url).Port);
+            silent.Start();
+            Push<VictoryPopup>("VictoryPopup/Screen");
+            var popup = WaitFor<Popup>();
+            silent.Stop();
+            StartServer();
+            _server.Users.Add(user.UserId, user);
+            popup.ButtonClose.onClick.Invoke();
+            WaitFor<CampaignFightEndScreen>();
+        }
+
         [Theory]
         [InlineData("ButtonOk", 0)]
         [InlineData("ButtonGoToShop", 2)]

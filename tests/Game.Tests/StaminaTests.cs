@@ -9,6 +9,7 @@ using SellaRo.Assets.Scripts.Client.UI.Screens;
 using SellaRo.Assets.Scripts.Common.ClientRewards;
 using Scripts.Client.UI.BasicControls;
 using TMPro;
+using SmartLocalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -202,6 +203,21 @@ namespace Game.Tests
             Assert.Equal(2, _server.Users.Values.Single().InventoryHeroes.Single().AbilityLevels[0]);
             Assert.Equal(0, ClientUserDataManager.Instance.UserData.InventoryData.Mythril);
             Assert.Equal("Level 2", details.GetComponentInChildren<SellaRo.Assets.Scripts.Client.UI.Common.HeroAbilityPanel>().AbilityLevelText.Text.text);
+        }
+
+        [Fact]
+        public void AnAbilityUpgradeTheServerRefusesShowsTheErrorPopupAndChangesNothing()
+        {
+            var main = LaunchToMainScreen();
+            ButtonOf(main.GetSubPanel<CardSelectionPanel>(1), "ButtonInfo").onClick.Invoke();
+            var details = WaitFor<HeroDetailsPopup>();
+            var hero = (SellaRo.Assets.Scripts.Common.User.UserHeroData) details.HeroData;
+            ClientUserDataManager.Instance.UserData.InventoryData.Mythril = 5;
+            ButtonOf(details.AbilityPanelParent.transform.Find("AbilityPanel0"), "EntirePanelButton").onClick.Invoke();
+            WaitFor<UpgradeHeroAbilityPopup>().ButtonLevelUp.onClick.Invoke();
+            Assert.Equal(LanguageManager.Instance.GetTextValue("ErrorMessage.UpgradeAbilityFailed"), WaitFor<Popup>().ContentTextBox.text);
+            Assert.Equal(1, hero.AbilityLevels[0]);
+            Assert.Equal(1, _server.Users.Values.Single().InventoryHeroes.Single().AbilityLevels[0]);
         }
 
         [Fact]

@@ -23,7 +23,7 @@ namespace Game.Tests
     {
         readonly string _settingsFile = Path.Combine(Path.GetTempPath(), "remote-" + Guid.NewGuid() + ".json");
         readonly string _oldSettingsFile = RemoteSettings.FilePath;
-        readonly string _url;
+        protected readonly string _url;
         protected GameServer.Server _server;
 
         protected GameTest()
