@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using Common.Assets.Scripts.Common;
 using Common.Assets.Scripts.Common.HttpMessages;
+using SellaRo.Assets.Scripts.Client.Common;
 using SellaRo.Assets.Scripts.Common;
 using SellaRo.Assets.Scripts.Common.ClientRewards;
 using SellaRo.Assets.Scripts.Common.Configs;
@@ -401,33 +402,18 @@ namespace GameServer
 
         Dictionary<GlobalCommon.CampaignRace, Dictionary<int, CampaignLevelConfigData>> _campaignLevels;
 
-        /// <summary>The campaign levels, read from the game's config file the way GamePlayConfigManager writes it.</summary>
+        /// <summary>The campaign levels, read from the game's config file by GamePlayConfigManager.</summary>
         Dictionary<GlobalCommon.CampaignRace, Dictionary<int, CampaignLevelConfigData>> CampaignLevels
         {
             get
             {
                 if (_campaignLevels != null)
                     return _campaignLevels;
-                _campaignLevels = new Dictionary<GlobalCommon.CampaignRace, Dictionary<int, CampaignLevelConfigData>>();
+                var configs = new GamePlayConfigManager();
                 var path = Path.Combine(Application.dataPath, "GameResources", "ConfigFiles", "GamePlayConfigs.bytes");
                 using (var reader = new BinaryReader(File.OpenRead(path)))
-                {
-                    var raceCount = reader.ReadInt32();
-                    for (var i = 0; i < raceCount; i++)
-                    {
-                        var race = (GlobalCommon.CampaignRace) reader.ReadInt32();
-                        var levels = _campaignLevels[race] = new Dictionary<int, CampaignLevelConfigData>();
-                        var levelCount = reader.ReadInt32();
-                        for (var j = 0; j < levelCount; j++)
-                        {
-                            var order = reader.ReadInt32();
-                            var level = new CampaignLevelConfigData();
-                            level.Deserialize(reader);
-                            levels[order] = level;
-                        }
-                    }
-                }
-                return _campaignLevels;
+                    configs.Deserialize(reader);
+                return _campaignLevels = configs.CampaignLevelConfigs;
             }
         }
     }

@@ -179,7 +179,7 @@ namespace SellaRo.Assets.Scripts.Client.GamePlay.PendingActions
         {
         }
 
-        private class RoutineAction : PendingAction
+        internal class RoutineAction : PendingAction
         {
             public Func<IEnumerator> Routine;
 

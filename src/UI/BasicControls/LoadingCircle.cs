@@ -1,6 +1,7 @@
 using Scripts.Client.Common;
 using Scripts.Client.UI.BasicControls;
 using SellaRo.Assets.Scripts.Client.GamePlay.PendingActions;
+using SellaRo.Assets.Scripts.Common;
 using UnityEngine;
 
 namespace SellaRo.Assets.Scripts.Client.UI.BasicControls
@@ -13,7 +14,7 @@ namespace SellaRo.Assets.Scripts.Client.UI.BasicControls
         public static LoadingCircle Create(string assetBundleName, string prefabPath, PendingAction action, GameObject parent = null)
         {
             var obj = ResourceManager.InstantiatePrefab(assetBundleName, prefabPath, parent != null ? parent : ScreenStack.Instance.gameObject, false);
-            var circle = obj.GetComponent<LoadingCircle>() ?? obj.AddComponent<LoadingCircle>();
+            var circle = obj.GetOrAddComponent<LoadingCircle>();
             circle._action = action;
             return circle;
         }

@@ -1,5 +1,6 @@
 using Scripts.Client.Common;
 using Scripts.Client.UI.BasicControls;
+using SellaRo.Assets.Scripts.Common;
 using UnityEngine;
 
 namespace SellaRo.Assets.Scripts.Client.UI.BasicControls
@@ -13,7 +14,7 @@ namespace SellaRo.Assets.Scripts.Client.UI.BasicControls
         {
             var obj = ResourceManager.InstantiatePrefab(assetBundleName, prefabPath, ScreenStack.Instance.gameObject, false);
             Destroy(obj, DisplaySeconds);
-            return obj.GetComponent<NetworkProblemIcon>() ?? obj.AddComponent<NetworkProblemIcon>();
+            return obj.GetOrAddComponent<NetworkProblemIcon>();
         }
     }
 }

@@ -33,18 +33,11 @@ namespace Assets.Scripts.Client.Common
         }
 
         /// <summary>A request starts at once: queued actions may be waiting for its answer (StartupScreen's retries).</summary>
-        private class HttpMessageAction : PendingAction
+        private class HttpMessageAction : PendingAction.RoutineAction
         {
-            public Func<IEnumerator> Routine;
-
             protected override bool WaitsInQueue
             {
                 get { return false; }
-            }
-
-            protected override IEnumerator DoThings()
-            {
-                return Routine();
             }
         }
 

@@ -7,6 +7,7 @@ using SellaRo.Assets.Scripts.Client.UI;
 using SellaRo.Assets.Scripts.Client.UI.BasicControls;
 using SellaRo.Assets.Scripts.Client.UI.Screens;
 using Scripts.Client.Common;
+using SellaRo.Assets.Scripts.Common;
 using UnityEngine;
 
 namespace Scripts.Client.UI.BasicControls
@@ -55,7 +56,7 @@ namespace Scripts.Client.UI.BasicControls
         {
             var bundle = typeof(T).GetCustomAttribute<ScreenLogic.AssetBundleAttribute>(true);
             var obj = ResourceManager.InstantiatePrefab(bundle != null ? bundle.BundleName : DefaultAssetBundle, prefabPath, gameObject, false);
-            var screen = obj.GetComponent<T>() ?? obj.AddComponent<T>();
+            var screen = obj.GetOrAddComponent<T>();
             _screens.Add(screen);
             if (preCloseFunc != null)
             {
