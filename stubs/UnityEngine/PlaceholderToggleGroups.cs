@@ -1,5 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine): a blank prefab's toggles that its layout line
-// "Type.ToggleGroup = fieldA, fieldB" names share one ToggleGroup, as the prefab built for it would.
+// "Type.ToggleGroup = fieldA, fieldB" names (a field may hold a list of toggles) share one ToggleGroup, the
+// component's own ToggleGroup field if it has one, and the first of them starts on, as the prefab built for it
+// would; "Type.Children = TypeA, TypeB" gives the prefab a child holding each of those components.
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine.UI;
@@ -10,11 +13,14 @@ namespace UnityEngine
     {
         static void GroupToggles(Component c)
         {
+            foreach (var type in Items(c.GetType().Name + ".Children", null)) Child(c, type.Name, type);
             if (!Layouts.TryGetValue(c.GetType().Name + ".ToggleGroup", out var spec)) return;
-            var group = c.gameObject.AddComponent<ToggleGroup>();
-            foreach (var name in spec.Split(',').Select(s => s.Trim()))
-                if (c.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(c) is Toggle toggle)
-                    toggle.group = group;
+            var fields = c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            var group = fields.Select(f => f.GetValue(c)).OfType<ToggleGroup>().FirstOrDefault() ?? c.gameObject.AddComponent<ToggleGroup>();
+            var toggles = spec.Split(',').Select(name => fields.FirstOrDefault(f => f.Name == name.Trim())?.GetValue(c))
+                .SelectMany(value => value as IEnumerable<Toggle> ?? new[] { value as Toggle }).Where(t => t != null).ToList();
+            foreach (var toggle in toggles) toggle.group = group;
+            toggles.FirstOrDefault()?.SetIsOnWithoutNotify(true);
         }
     }
 }

@@ -15,6 +15,7 @@ using static SellaRo.Assets.Scripts.Client.UI.Screens.MainScreen;
 using SellaRo.Assets.Scripts.Common;
 using Scripts.Client.Common;
 using Scripts.Client.UI.BasicControls;
+using Scripts.Client.UI.Screens;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -5,6 +5,7 @@ using System.Linq;
 using Assets.Scripts.Client.Common.User;
 using Assets.Scripts.Client.Common;
 using GamePlayConfigManager = SellaRo.Assets.Scripts.Client.Common.GamePlayConfigManager;
+using Assets.Scripts.Client.UI.BasicControls;
 using Assets.Scripts.Client.UI.Screens;
 using SellaRo.Assets.Scripts.Client.Audio;
 using SellaRo.Assets.Scripts.Client.Common;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Client.Common;
 using Assets.Scripts.Client.Common.User;
+using Assets.Scripts.Client.UI.BasicControls;
 using static Common.Assets.Scripts.Common.GlobalCommon;
 using SellaRo.Assets.Scripts.Client.Audio;
 using SellaRo.Assets.Scripts.Client.UI.Controls;

@@ -1,4 +1,5 @@
 using Assets.Scripts.Client.Common.User;
+using Assets.Scripts.Client.UI.BasicControls;
 using SellaRo.Assets.Scripts.Client.Common;
 using SellaRo.Assets.Scripts.Client.UI.BasicControls;
 using SellaRo.Assets.Scripts.Common.HttpMessages;

@@ -10,6 +10,7 @@ using SellaRo.Assets.Scripts.Client.UI.Screens;
 
 using Scripts.Client.Common;
 using Scripts.Client.UI.BasicControls;
+using Scripts.Client.UI.Screens;
 
 using Assets.Scripts.Client.Common;
 using Assets.Scripts.Client.Common.User;

@@ -5,48 +5,53 @@ using UnityEngine;
 namespace Assets.Scripts.Client.UI.BasicControls
 {
     /// <summary>
-    /// A horizontal row of full-width items that is moved one item at a time. It first moves to
-    /// StartUpIndex a frame after it starts, so its owner can set that in its own Start.
+    /// A horizontal row of full-width items that moves from one item to another. Each move raises
+    /// StartMovingToItem when it begins and FinishMovingToItem when it arrives.
     /// </summary>
     public class HorizontalScatteredScrollView : MonoBehaviour
     {
-        public const float MoveSeconds = 0.3f;
+        public float MoveDuration = 0.3f;
 
-        /// <summary>Raised with (fromIndex, toIndex) when a move begins.</summary>
-        public event Action<int, int> StartMovingToItem;
-
-        /// <summary>Raised with (fromIndex, toIndex) when a move has ended.</summary>
-        public event Action<int, int> FinishMovingToItem;
-
+        /// <summary>The item the view opens on; read one frame after Start, so owners set it in their own Start.</summary>
         public int StartUpIndex { get; set; }
 
         public int CurrentItemIndex { get; private set; }
 
+        public event Action<int, int> StartMovingToItem;
+        public event Action<int, int> FinishMovingToItem;
+
+        private int _targetIndex = -1;
+        private float _moveTime;
+
         private IEnumerator Start()
         {
             yield return null;
+            var from = CurrentItemIndex;
+            StartMovingToItem?.Invoke(from, StartUpIndex);
             CurrentItemIndex = StartUpIndex;
-            MoveToItem(StartUpIndex);
+            FinishMovingToItem?.Invoke(from, StartUpIndex);
         }
 
         public void MoveToItem(int index)
         {
-            StopAllCoroutines();
-            StartCoroutine(DoMoveToItem(CurrentItemIndex, index));
+            _targetIndex = index;
+            _moveTime = 0;
+            StartMovingToItem?.Invoke(CurrentItemIndex, index);
         }
 
-        private IEnumerator DoMoveToItem(int fromIndex, int toIndex)
+        private void Update()
         {
-            if (StartMovingToItem != null)
+            if (_targetIndex < 0)
             {
-                StartMovingToItem(fromIndex, toIndex);
+                return;
             }
-
-            yield return new WaitForSeconds(MoveSeconds);
-            CurrentItemIndex = toIndex;
-            if (FinishMovingToItem != null)
+            _moveTime += Time.deltaTime;
+            if (_moveTime >= MoveDuration)
             {
-                FinishMovingToItem(fromIndex, toIndex);
+                var from = CurrentItemIndex;
+                CurrentItemIndex = _targetIndex;
+                _targetIndex = -1;
+                FinishMovingToItem?.Invoke(from, CurrentItemIndex);
             }
         }
     }
