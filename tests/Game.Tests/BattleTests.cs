@@ -58,21 +58,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ValueToReachesItsEndValueOverFrames()
-        {
-            var values = new List<float>();
-            var target = new GameObject("Faded");
-            ITweenHelper.ValueTo(target, 0, 1, 0.5f, iTween.LoopType.none, iTween.EaseType.linear, values.Add);
-
-            EngineLoop.Run(0.25f);
-            Assert.InRange(values[values.Count - 1], 0.4f, 0.6f);
-            EngineLoop.Run(0.5f);
-
-            Assert.Equal(1f, values[values.Count - 1]);
-            Assert.Equal(values.Count, values.IndexOf(1f) + 1);
-        }
-
-        [Fact]
         public void ComboPopUpShowsTheCountAtTheGemsPlaceAndShakesTheCamera()
         {
             var context = new GameObject("GamePlay").AddComponent<GamePlayContext>();

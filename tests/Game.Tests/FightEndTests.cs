@@ -115,6 +115,7 @@ namespace Game.Tests
             silent.Start();
             Push<VictoryPopup>("VictoryPopup/Screen");
             var popup = WaitFor<Popup>();
+            Assert.Equal(("Network error. Please check your connection.", "Retry"), (popup.ContentTextBox.text, popup.ButtonCloseText.text));
             silent.Stop();
             StartServer();
             _server.Users.Add(user.UserId, user);

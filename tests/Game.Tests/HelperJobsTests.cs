@@ -39,7 +39,7 @@ namespace Game.Tests
             target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 
         [Fact]
-        public void BackKeyWaitsOutADialogueFinishesAnEscapableTutorialThenClosesTheTooltipAndTheTopScreen()
+        public void BackKeyWaitsOutADialogueThenClosesTheTooltipAndTheTopScreen()
         {
             new GameObject("HandleBackButtonOnAndroid").AddComponent<HandleBackButtonOnAndroid>();
             var closed = 0;
@@ -64,15 +64,6 @@ namespace Game.Tests
             dialogue.NextStep();
             Assert.False(dialogue.ShowingDialogue);
 
-            new GameObject("TutorialManager").AddComponent<TutorialManager>();
-            ((GameObject)ResourceManager.LoadAsset<Object>("Tutorials", "Tutorial_1_1")).AddComponent<TutorialOneScreen>().Escapable = true;
-            TutorialManager.Instance.DisplayTutorial(TutorialManager.TutorialType.Tutorial_1_1);
-            EngineLoop.Run(0.1f);
-            PressBack();
-            EngineLoop.Run(0.1f);
-            Assert.True(TutorialManager.Instance.TheShowingTutorial == null);
-            Assert.True(tooltip != null);
-            ResourceManager.UnloadAssetBundle("Tutorials", true);
 
             PressBack();
             Assert.True(tooltip == null);

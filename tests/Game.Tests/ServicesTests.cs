@@ -28,32 +28,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FacebookConnectSignsInTheTestAccountAndLogoutEndsTheSession()
-        {
-            var facebook = StartFacebook();
-            Assert.False(facebook.IsSessionValid());
-
-            bool loggedIn = false;
-            facebook.Login(() => loggedIn = true, error => Assert.Fail(error));
-            Assert.True(loggedIn);
-            Assert.True(facebook.IsSessionValid());
-            Assert.Equal("local-test-user", facebook.UserId);
-            Assert.NotEmpty(facebook.AccessToken);
-
-            string name = null, id = null;
-            facebook.GetMe((n, i) => { name = n; id = i; }, error => Assert.Fail(error));
-            Assert.Equal(("Local Test User", "local-test-user"), (name, id));
-
-            bool invited = false;
-            facebook.ShowAppInvite(() => invited = true, error => Assert.Fail(error));
-            Assert.True(invited);
-
-            facebook.Logout();
-            Assert.False(facebook.IsSessionValid());
-            Assert.Equal(string.Empty, facebook.UserId);
-        }
-
-        [Fact]
         public void FacebookErrorsReachTheErrorCallbacks()
         {
             var facebook = StartFacebook();

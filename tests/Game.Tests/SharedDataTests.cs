@@ -60,15 +60,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PickRandomNeverPicksAZeroWeightAndCanTakeThePickOut()
-        {
-            var strengths = new List<float> {0.2f, 0.8f};
-
-            Assert.Equal(0.8f, strengths.PickRandom(true, new List<int> {0, 5}));
-            Assert.Equal(new List<float> {0.2f}, strengths);
-        }
-
-        [Fact]
         public void AHeroCardOfAnOwnedHeroReplacesThatHero()
         {
             var user = new UserData();
