@@ -236,9 +236,12 @@ namespace GameServer
 
             ClientRewardBase reward;
             var name = r.ProductType.ToString();
-            if (r.ProductType == ExchangeProductType.StaminaRefill)
+            if (name.Contains("StaminaRefill"))
             {
-                reward = new ClientRewardStamina {Stamina = Math.Max(0, GlobalCommon.GetUserMaxStamina(user.DoubleStamina) - user.CurrentStamina)};
+                // Stamina is spent on the client and not granted here: the refill is a full bar,
+                // which the client adds up to the maximum.
+                reward = new ClientRewardStamina {Stamina = r.ProductType == ExchangeProductType.StaminaRefill
+                    ? GlobalCommon.GetUserMaxStamina(user.DoubleStamina) : ExchangeProductContentMap[r.ProductType]};
             }
             else
             {
@@ -247,8 +250,8 @@ namespace GameServer
                     : name.StartsWith("CardPack") ? RewardType.HeroCard
                     : RewardType.ElementShardGold + _random.Next(5);
                 reward = NewReward(user, type, quantity);
+                Grant(user, new[] {reward});
             }
-            Grant(user, new[] {reward});
             return new ExchangeDiamondForProductMessage.ResponseData {Reward = reward};
         }
 

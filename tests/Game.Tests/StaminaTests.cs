@@ -63,7 +63,27 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void NoStaminaOffersTheShopWithoutDiamondsOrTheRefillWithThemAndTheBundleUnlessOwned()
+        public void TheRefillBoughtInTheShopFillsTheBarUpToTheMaximum()
+        {
+            var main = LaunchToMainScreen();
+            var shop = main.GetSubPanel<OnlineShopPanel>((int) MainScreen.SubPanelTypes.Shop);
+            LevelButton(main, 1).onClick.Invoke();
+            LevelButton(main, 1).onClick.Invoke();
+            _server.Users.Values.Single().InventoryData.Diamond = ClientUserDataManager.Instance.UserData.InventoryData.Diamond = 10;
+            main.NavigationButtons[2].isOn = true;
+            EngineLoop.Run(1);
+            shop.ResourcesToggle.isOn = true;
+            EngineLoop.Step();
+            shop.GetComponentInChildren<SellaRo.Assets.Scripts.Client.UI.Controls.MarketPlace.MarketPlaceStaminaRefill>().ButtonBuy.onClick.Invoke();
+            WaitFor<PurchaseSuccessScreen>().ButtonCollect.onClick.Invoke();
+            Assert.True(EngineLoop.RunUntil(() => main.DiamondCount.text == "0"));
+            EngineLoop.Run(1.1f);
+            Assert.Equal("12/12", main.StaminaCount.text);
+            Assert.Equal(TimeSpan.Zero, ClientUserDataManager.Instance.UserData.StaminaRefillCountDown);
+        }
+
+        [Fact]
+        public void NoStaminaOffersTheShopWithoutDiamondsOrTradesOneForTwoStaminaWithThemAndTheBundleUnlessOwned()
         {
             var main = LaunchToMainScreen();
             var user = ClientUserDataManager.Instance.UserData;
@@ -79,7 +99,7 @@ namespace Game.Tests
             Assert.Null(Find<NoStaminaPopup>());
             Assert.True(shop.DiamondPackToggle.isOn && main.NavigationButtons[2].isOn);
 
-            user.InventoryData.Diamond = 3;
+            user.InventoryData.Diamond = _server.Users.Values.Single().InventoryData.Diamond = 3;
             user.DoubleStamina = true;
             main.NavigationButtons[0].isOn = true;
             EngineLoop.Run(1);
@@ -87,10 +107,13 @@ namespace Game.Tests
             popup = WaitFor<NoStaminaPopup>();
             Assert.StartsWith("Yes", TextOf(popup, "buttonText"));
             Assert.False(popup.transform.Find("doubleStaminaPanel").gameObject.activeSelf);
-            shop.ResourcesToggle.isOn = false;
             ButtonOf(popup, "buttonGoToShop").onClick.Invoke();
-            Assert.True(shop.ResourcesToggle.isOn);
-            Assert.Equal(0, user.CurrentStamina);
+            Assert.Equal("x 2", WaitFor<PurchaseSuccessScreen>().GetComponentInChildren<DailyBonusItem>().Quantity.text);
+            Find<PurchaseSuccessScreen>().ButtonCollect.onClick.Invoke();
+            Assert.True(EngineLoop.RunUntil(() => main.DiamondCount.text == "2"));
+            EngineLoop.Run(1.1f);
+            Assert.Equal("2/24", main.StaminaCount.text);
+            Assert.True(main.NavigationButtons[0].isOn);
         }
 
         [Fact]
@@ -218,6 +241,29 @@ namespace Game.Tests
             Assert.Equal(LanguageManager.Instance.GetTextValue("ErrorMessage.UpgradeAbilityFailed"), WaitFor<Popup>().ContentTextBox.text);
             Assert.Equal(1, hero.AbilityLevels[0]);
             Assert.Equal(1, _server.Users.Values.Single().InventoryHeroes.Single().AbilityLevels[0]);
+        }
+
+        [Fact]
+        public void FromTheDailyMapTheAreaSwitchOpensOnTheCampaignAreaAndEnterBringsItBack()
+        {
+            var main = LaunchToMainScreen();
+            var panel = main.GetSubPanel<CampaignPanel>(0);
+            panel.ButtonDailyCampaign.onClick.Invoke();
+            WaitFor<DailyCampaignInfoScreen>().ButtonEnter.onClick.Invoke();
+            EngineLoop.Step();
+            Assert.Equal(ClientUserDataManager.Instance.UserData.DailyCampaign.Race, panel.CurrentArea);
+            var stdout = Console.Out;
+            var output = new System.IO.StringWriter();
+            Console.SetOut(output);
+            panel.ButtonSwitchArea.onClick.Invoke();
+            var screen = WaitFor<SwitchCampaignAreaScreen>();
+            EngineLoop.Run(1);
+            Console.SetOut(stdout);
+            Assert.DoesNotContain("Exception", output.ToString());
+            screen.ButtonEnter.onClick.Invoke();
+            EngineLoop.Step();
+            Assert.Equal(CampaignRace.Area1, panel.CurrentArea);
+            Assert.Equal(11, panel.LevelButtonsParent.GetComponentsInChildren<Button>().Length);
         }
 
         [Fact]

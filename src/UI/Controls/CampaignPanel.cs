@@ -4,6 +4,7 @@ using Common.Assets.Scripts.Common;
 using SellaRo.Assets.Scripts.Client.Common;
 using SellaRo.Assets.Scripts.Client.UI.BasicControls;
 using SellaRo.Assets.Scripts.Client.UI.Screens;
+using SellaRo.Assets.Scripts.Common;
 using Scripts.Client.Common;
 using Scripts.Client.GamePlay;
 using Scripts.Client.UI.BasicControls;
@@ -35,7 +36,8 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls
         private void Start()
         {
             ButtonSwitchArea.onClick.AddListener(() => StartCoroutine(ScreenStack.Instance.PushScreenNew<SwitchCampaignAreaScreen>(
-                "Screens/SwitchCampaignAreaScreen/Screen", screen => screen.StarUpArea = CurrentArea)));
+                "Screens/SwitchCampaignAreaScreen/Screen", screen => screen.StarUpArea =
+                    CurrentArea < GlobalCommon.CampaignRace.DailyMonday ? CurrentArea : ClientUserDataManager.Instance.UserData.Campaign.Race)));
             ButtonDailyCampaign.onClick.AddListener(OnDailyCampaignEntryClicked);
             SwitchToArea(ClientUserDataManager.Instance.UserData.Campaign.Race, StartUpPosition.Bottom);
         }
@@ -92,7 +94,8 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls
             {
                 StartCoroutine(ScreenStack.Instance.PushScreenNew<NoStaminaPopup>("Screens/NoStaminaPopup/Screen", popup =>
                 {
-                    popup.ExchangeSmallStaminaRefillClicked = () => OpenShop(MainScreen.Instance.GetSubPanel<OnlineShopPanel>((int) MainScreen.SubPanelTypes.Shop).ResourcesToggle);
+                    popup.ExchangeSmallStaminaRefillClicked = () => LoadingCircle.Create("Menu", "Common/Controls/LoadingCircle",
+                        MainScreen.Instance.GetSubPanel<OnlineShopPanel>((int) MainScreen.SubPanelTypes.Shop).ExchangeDiamondForProduct(PurchaseCommon.ExchangeProductType.SmallStaminaRefill));
                     popup.GoToShopClicked = () => OpenShop(MainScreen.Instance.GetSubPanel<OnlineShopPanel>((int) MainScreen.SubPanelTypes.Shop).DiamondPackToggle);
                     popup.PurchaseDoubleStaminaClicked = product =>
                         LoadingCircle.Create("Menu", "Common/Controls/LoadingCircle", OnlineShopPanel.BuyRealMoneyProduct(product));

@@ -234,7 +234,7 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls
             return true;
         }
         
-        private PendingAction ExchangeDiamondForProduct(ExchangeProductType productType)
+        public PendingAction ExchangeDiamondForProduct(ExchangeProductType productType)
         {
             // Any exchange clears this flag only through OnNetworkError here.
             // OnExchangeDiamondSuccess leaves it set, so a later real-money purchase starts with

@@ -93,11 +93,12 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens {
         }
 
         private void OnButtonEnterClicked() {
-            // The screen is removed before switching, and choosing the area it opened on only
-            // closes it without calling SwitchToArea.
+            // The screen is removed before switching, and choosing the area the map already shows
+            // only closes it without calling SwitchToArea.
             ScreenStack.Instance.RemoveScreen(this);
-            if (AreaScrollView.CurrentItemIndex != (int) StarUpArea) {
-                MainScreen.Instance.GetSubPanel<CampaignPanel>(0).SwitchToArea((CampaignRace)AreaScrollView.CurrentItemIndex, CampaignPanel.StartUpPosition.Bottom);
+            var campaignPanel = MainScreen.Instance.GetSubPanel<CampaignPanel>(0);
+            if (AreaScrollView.CurrentItemIndex != (int) campaignPanel.CurrentArea) {
+                campaignPanel.SwitchToArea((CampaignRace)AreaScrollView.CurrentItemIndex, CampaignPanel.StartUpPosition.Bottom);
             }
         }
 

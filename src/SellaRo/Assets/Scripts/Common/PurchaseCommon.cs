@@ -23,6 +23,7 @@ namespace SellaRo.Assets.Scripts.Common
             ElementShardPackMedium,
             ElementShardPackLarge,
             StaminaRefill,
+            SmallStaminaRefill,
         }
 
         public static readonly Dictionary<ExchangeProductType, int> ExchangeProductPriceMap = new Dictionary<ExchangeProductType, int>
@@ -40,6 +41,7 @@ namespace SellaRo.Assets.Scripts.Common
             {ExchangeProductType.ElementShardPackMedium, 150},
             {ExchangeProductType.ElementShardPackLarge, 300},
             {ExchangeProductType.StaminaRefill, 10},
+            {ExchangeProductType.SmallStaminaRefill, 1},
         };
 
         public static readonly Dictionary<ExchangeProductType, int> ExchangeProductContentMap = new Dictionary<ExchangeProductType, int>
@@ -56,6 +58,7 @@ namespace SellaRo.Assets.Scripts.Common
             {ExchangeProductType.ElementShardPackSmall, 5},
             {ExchangeProductType.ElementShardPackMedium, 25},
             {ExchangeProductType.ElementShardPackLarge, 50},
+            {ExchangeProductType.SmallStaminaRefill, 2},
         };
 
         public static readonly Dictionary<ExchangeProductType, int> ExchangeProductBonusContentMap = new Dictionary<ExchangeProductType, int>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Assets.Scripts.Client.Common.User;
 using Common.Assets.Scripts.Common;
+using SellaRo.Assets.Scripts.Client.Common;
 using SellaRo.Assets.Scripts.Common;
 using SellaRo.Assets.Scripts.Common.ClientRewards;
 using SellaRo.Assets.Scripts.Common.User;
@@ -51,7 +52,15 @@ namespace Assets.Scripts.Client.Common.User
         {
             foreach (var reward in rewards)
             {
-                reward.Reward(UserData, sourceAndSinks);
+                // Stamina bought (a refill or the no-stamina exchange) fills the bar up to the maximum.
+                if (reward is ClientRewardStamina stamina)
+                {
+                    UserStaminaManager.Instance.AddStamina(stamina.Stamina, false);
+                }
+                else
+                {
+                    reward.Reward(UserData, sourceAndSinks);
+                }
             }
 
             // Both refresh events fire once after all rewards are applied, and are skipped for an
