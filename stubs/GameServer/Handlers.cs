@@ -84,6 +84,7 @@ namespace GameServer
                 new RefreshUserInventoryMessage.ResponseData {Diamond = User(r.UserId).InventoryData.Diamond});
             On<ClaimPendingUserRewardMessage.RequestData, ClaimPendingUserRewardMessage.ResponseData>(nameof(ClaimPendingUserRewardMessage), ClaimPendingUserReward);
             On<UpgradeHeroAbilityMessage.RequestData, UpgradeHeroAbilityMessage.ResponseData>(nameof(UpgradeHeroAbilityMessage), UpgradeHeroAbility);
+            On<UpgradeHeroMessage.RequestData, UpgradeHeroMessage.ResponseData>(nameof(UpgradeHeroMessage), UpgradeHero);
             On<UploadUserGamePlayStatsMessage.RequestData, UploadUserGamePlayStatsMessage.ResponseData>(nameof(UploadUserGamePlayStatsMessage), r =>
             {
                 User(r.UserId);
@@ -154,7 +155,9 @@ namespace GameServer
                 CreatedTime = UtcNow(),
                 CurrentStamina = (short) GlobalCommon.GetUserMaxStamina(false),
             };
-            user.InventoryHeroes.Add(NewHero(UserPortraitCommon.UserHeroPortraitMap.Values.First().Item1));
+            // The first two player heroes, which the first-steps tutorial equips; the new player bundle gives the third.
+            foreach (var hero in UserPortraitCommon.UserHeroPortraitMap.Values.Take(2))
+                user.InventoryHeroes.Add(NewHero(hero.Item1));
             user.UserSpecialOffers = new List<UserSpecialOfferData> {NewOffer(true), NewOffer(true), NewOffer(false)};
             Users.Add(user.UserId, user);
             return user;

@@ -85,7 +85,7 @@ namespace Game.Tests
             Assert.Equal(1, response.UserData.Campaign.LevelOrder);
             Assert.Equal(12, response.UserData.CurrentStamina);
             Assert.Equal(1, response.UserData.ConsequtiveLoginDayCount);
-            Assert.Equal("Player Hero Odin", Assert.Single(response.UserData.InventoryHeroes).OccupationName);
+            Assert.Equal(new[] {"Player Hero Odin", "Player Hero Freya"}, response.UserData.InventoryHeroes.ConvertAll(h => h.OccupationName));
             Assert.Equal(1000, Assert.IsType<ClientRewardGold>(Assert.Single(response.DailyBonus)).Quantity);
             Assert.Equal(0, response.UserData.InventoryData.Gold);
             Assert.Equal(1000, _server.Users[1].InventoryData.Gold);

@@ -172,7 +172,7 @@ namespace Game.Tests
         public void HeroDetailsShowTheBackgroundAndUpgradeAnAbilityThroughTheServer()
         {
             var main = LaunchToMainScreen();
-            ButtonOf(main.GetSubPanel<CardSelectionPanel>(1), "ButtonInfo").onClick.Invoke();
+            ButtonOf(main.GetSubPanel<CardSelectionPanel>(1).InventoryPanel.Slots[0], "ButtonInfo").onClick.Invoke();
             var details = WaitFor<HeroDetailsPopup>();
             var hero = (SellaRo.Assets.Scripts.Common.User.UserHeroData) details.HeroData;
             details.ButtonBackgroundInfo.onClick.Invoke();
@@ -200,7 +200,7 @@ namespace Game.Tests
             Assert.Equal("5 <sprite name=\"Mythril\">", popup.RequiredMythrilText.text);
             popup.ButtonLevelUp.onClick.Invoke();
             Assert.True(EngineLoop.RunUntil(() => hero.AbilityLevels[0] == 2));
-            Assert.Equal(2, _server.Users.Values.Single().InventoryHeroes.Single().AbilityLevels[0]);
+            Assert.Equal(2, _server.Users.Values.Single().InventoryHeroes[0].AbilityLevels[0]);
             Assert.Equal(0, ClientUserDataManager.Instance.UserData.InventoryData.Mythril);
             Assert.Equal("Level 2", details.GetComponentInChildren<SellaRo.Assets.Scripts.Client.UI.Common.HeroAbilityPanel>().AbilityLevelText.Text.text);
         }
@@ -209,7 +209,7 @@ namespace Game.Tests
         public void AnAbilityUpgradeTheServerRefusesShowsTheErrorPopupAndChangesNothing()
         {
             var main = LaunchToMainScreen();
-            ButtonOf(main.GetSubPanel<CardSelectionPanel>(1), "ButtonInfo").onClick.Invoke();
+            ButtonOf(main.GetSubPanel<CardSelectionPanel>(1).InventoryPanel.Slots[0], "ButtonInfo").onClick.Invoke();
             var details = WaitFor<HeroDetailsPopup>();
             var hero = (SellaRo.Assets.Scripts.Common.User.UserHeroData) details.HeroData;
             ClientUserDataManager.Instance.UserData.InventoryData.Mythril = 5;
@@ -217,7 +217,7 @@ namespace Game.Tests
             WaitFor<UpgradeHeroAbilityPopup>().ButtonLevelUp.onClick.Invoke();
             Assert.Equal(LanguageManager.Instance.GetTextValue("ErrorMessage.UpgradeAbilityFailed"), WaitFor<Popup>().ContentTextBox.text);
             Assert.Equal(1, hero.AbilityLevels[0]);
-            Assert.Equal(1, _server.Users.Values.Single().InventoryHeroes.Single().AbilityLevels[0]);
+            Assert.Equal(1, _server.Users.Values.Single().InventoryHeroes[0].AbilityLevels[0]);
         }
 
         [Fact]

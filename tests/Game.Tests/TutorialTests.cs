@@ -124,7 +124,6 @@ namespace Game.Tests
         public void TheFirstStepsEquipAHeroThenOpenLevel2AndTheForceStepOpensLevel4()
         {
             LaunchToMainScreen();
-            Relaunch(user => user.InventoryHeroes.Add(new UserHeroData { HeroId = 99, OccupationName = user.InventoryHeroes[0].OccupationName, HeroLevel = 1 }));
             var inventory = MainScreen.Instance.GetSubPanel<CardSelectionPanel>(1);
             RunChain(Type.TutorialGoToInventoryScreen, Type.TutorialAllocateHeroCardStep1, Type.TutorialAllocateHeroCardStep2, Type.TutorialAllocateHeroCardStep3);
             Assert.Equal(1, SubPanel);
@@ -142,7 +141,7 @@ namespace Game.Tests
         {
             LaunchToMainScreen();
             var hero = MainScreen.Instance.GetSubPanel<CardSelectionPanel>(1).InventoryPanel.Slots[0].ItemHero.Hero;
-            hero.Experience = 100000;
+            hero.Experience = _server.Users.Values.Single().InventoryHeroes[0].Experience = 100000;
             RunChain(Type.TutorialHeroLevelUp_GoToInventory, Type.TutorialHeroLevelUp_ClickOnCard, Type.TutorialHeroLevelUp_ClickLevelUpOnCard,
                 Type.TutorialHeroLevelUp_ClickLevelUpOnPopup, Type.TutorialHeroLevelUp_ConfirmLevelUp);
             Assert.True(hero.HeroLevel > 1);

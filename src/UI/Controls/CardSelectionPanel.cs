@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Assets.Scripts.Client.Common.User;
 using Assets.Scripts.Client.UI.Screens;
 using SellaRo.Assets.Scripts.Client.UI.Screens;
@@ -34,18 +35,36 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls
         }
     }
 
-    /// <summary>One slot per hero card the user owns, built when the panel starts.</summary>
+    /// <summary>
+    /// One slot per hero card the user owns, built when the panel starts; each hero data refresh
+    /// adds the slot of a new hero and points the others at the hero data as it now stands.
+    /// </summary>
     public class HeroInventoryPanel : MonoBehaviour
     {
         public List<HeroInventorySlot> Slots = new List<HeroInventorySlot>();
 
         private void Start()
         {
+            ShowHeroes();
+            ClientUserDataManager.Instance.UserHeroDataRefreshed += ShowHeroes;
+        }
+
+        private void OnDestroy()
+        {
+            ClientUserDataManager.Instance.UserHeroDataRefreshed -= ShowHeroes;
+        }
+
+        private void ShowHeroes()
+        {
             foreach (var hero in ClientUserDataManager.Instance.UserData.InventoryHeroes)
             {
-                var slot = ResourceManager.InstantiateRectTransformPrefab("Menu", "Screens/MainScreen/HeroInventorySlot", gameObject, Vector2.zero).GetComponent<HeroInventorySlot>();
+                var slot = Slots.FirstOrDefault(s => s.ItemHero.Hero.HeroId == hero.HeroId);
+                if (slot == null)
+                {
+                    slot = ResourceManager.InstantiateRectTransformPrefab("Menu", "Screens/MainScreen/HeroInventorySlot", gameObject, Vector2.zero).GetComponent<HeroInventorySlot>();
+                    Slots.Add(slot);
+                }
                 slot.ItemHero.Hero = hero;
-                Slots.Add(slot);
             }
         }
     }

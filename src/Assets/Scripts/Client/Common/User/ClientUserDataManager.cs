@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Assets.Scripts.Client.Common.User;
 using Common.Assets.Scripts.Common;
 using SellaRo.Assets.Scripts.Common;
@@ -51,6 +52,12 @@ namespace Assets.Scripts.Client.Common.User
         {
             foreach (var reward in rewards)
             {
+                // A hero card of a hero the user does not own yet makes it new until its details are opened.
+                var heroCard = reward as ClientRewardHeroCard;
+                if (heroCard != null && UserData.InventoryHeroes.All(h => h.HeroId != heroCard.Hero.HeroId))
+                {
+                    SetHeroCardNew(heroCard.Hero.OccupationName, true);
+                }
                 reward.Reward(UserData, sourceAndSinks);
             }
 

@@ -1,3 +1,4 @@
+using Assets.Scripts.Client.Common.User;
 using SellaRo.Assets.Scripts.Client.UI.BasicControls;
 using SellaRo.Assets.Scripts.Client.UI.Common;
 using SellaRo.Assets.Scripts.Client.UI.Screens;
@@ -12,7 +13,8 @@ namespace Assets.Scripts.Client.UI.Screens
 {
     /// <summary>
     /// A hero card's details, with its ability panels under AbilityPanelParent. HeroData (and
-    /// Undiscovered, for a card the user does not own) is set before it starts.
+    /// Undiscovered, for a card the user does not own) is set before it starts; an owned hero's
+    /// card is no longer new once its details open.
     /// </summary>
     public class HeroDetailsPopup : EscapableScreen
     {
@@ -37,9 +39,16 @@ namespace Assets.Scripts.Client.UI.Screens
             ButtonClose.onClick.AddListener(() => ScreenStack.Instance.RemoveScreen(this));
             LevelUpButton.onClick.AddListener(() => StartCoroutine(ScreenStack.Instance.PushScreenNew<HeroLevelUpPopup>(
                 "Screens/HeroLevelUpPopup/Screen", popup => popup.Hero = (UserHeroData)HeroData)));
+            UpgradeTierButton.onClick.AddListener(() => StartCoroutine(ScreenStack.Instance.PushScreenNew<HeroTierUpPopup>(
+                "Screens/HeroTierUpPopup/Screen", popup => popup.Hero = (UserHeroData)HeroData)));
             UndiscoveredOverlay.SetActive(Undiscovered && !HideUndiscoveredOverlay);
             LevelUpButton.gameObject.SetActive(!Undiscovered);
             UpgradeTierButton.gameObject.SetActive(!Undiscovered);
+            if (!Undiscovered && ClientUserDataManager.Instance.IsHeroCardNew(HeroData.OccupationName))
+            {
+                ClientUserDataManager.Instance.SetHeroCardNew(HeroData.OccupationName, false);
+                ClientUserDataManager.Instance.FireUserHeroDataRefreshedEvent();
+            }
             ButtonBackgroundInfo.onClick.AddListener(() => StartCoroutine(ScreenStack.Instance.PushScreenNew<HeroBackgroundInfoPopup>(
                 "Screens/HeroBackgroundInfoPopup/Screen", popup => popup.Setup(HeroData.OccupationName))));
             var slotCount = HeroFactory.Instance.GetHeroOccupation(HeroData.OccupationName).AbilitySlots.Count;
