@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Assets.Scripts.Client.Common.User;
 using Common.Assets.Scripts.Common;
 using SellaRo.Assets.Scripts.Client.Common;
@@ -52,6 +53,12 @@ namespace Assets.Scripts.Client.Common.User
         {
             foreach (var reward in rewards)
             {
+                // A hero card of a hero the user does not own yet makes it new until its details are opened.
+                var heroCard = reward as ClientRewardHeroCard;
+                if (heroCard != null && UserData.InventoryHeroes.All(h => h.HeroId != heroCard.Hero.HeroId))
+                {
+                    SetHeroCardNew(heroCard.Hero.OccupationName, true);
+                }
                 // Stamina bought (a refill or the no-stamina exchange) fills the bar up to the maximum.
                 if (reward is ClientRewardStamina stamina)
                 {
