@@ -8,15 +8,14 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { Consumable, NonConsumable }
     public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
     public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Pending }
 
     public interface IPurchasingModule { }
     public interface IStoreExtension { }
     public interface IExtensionProvider { T GetExtension<T>() where T : IStoreExtension; }
-    public interface IAppleExtensions : IStoreExtension { void RestoreTransactions(Action<bool> callback); }
     public interface IGooglePlayStoreExtensions : IStoreExtension { void RestoreTransactions(Action<bool> callback); }
 
     public interface IStoreListener
@@ -30,7 +29,6 @@ namespace UnityEngine.Purchasing
     public interface IStoreController
     {
         ProductCollection products { get; }
-        void InitiatePurchase(Product product);
         void InitiatePurchase(string productId);
         void ConfirmPendingPurchase(Product product);
     }
@@ -55,10 +53,8 @@ namespace UnityEngine.Purchasing
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
+        public ProductDefinition(string id, ProductType type) { this.id = id; }
         public string id { get; }
-        public string storeSpecificId => id;
-        public ProductType type { get; }
     }
 
     public class ProductMetadata
@@ -75,8 +71,6 @@ namespace UnityEngine.Purchasing
         internal Product(ProductDefinition definition, ProductMetadata metadata) { this.definition = definition; this.metadata = metadata; }
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; }
-        public bool availableToPurchase => true;
-        public bool hasReceipt => receipt != null;
         public string receipt { get; internal set; }
         public string transactionID { get; internal set; }
     }
@@ -148,7 +142,7 @@ namespace UnityEngine.Purchasing
             };
         }
 
-        sealed class Store : IStoreController, IExtensionProvider, IAppleExtensions, IGooglePlayStoreExtensions
+        sealed class Store : IStoreController, IExtensionProvider, IGooglePlayStoreExtensions
         {
             readonly IStoreListener _listener;
             readonly HashSet<Product> _pending = new HashSet<Product>();
