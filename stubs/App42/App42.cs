@@ -34,7 +34,6 @@ namespace com.shephertz.app42.paas.sdk.csharp.game
 {
     public class Game
     {
-        public string name;
         public IList<Score> scoreList = new List<Score>();
 
         public class Score
@@ -59,21 +58,21 @@ namespace com.shephertz.app42.paas.sdk.csharp.game
             if (!Boards.TryGetValue(gameName, out var board)) Boards[gameName] = board = new List<Game.Score>();
             var saved = new Game.Score { userName = userName, value = score, order = ++_saved };
             board.Add(saved);
-            callBack.OnSuccess(new Game { name = gameName, scoreList = { Copy(saved, null) } });
+            callBack.OnSuccess(new Game { scoreList = { Copy(saved, null) } });
         }
 
         public void GetTopNRankers(string gameName, int max, App42CallBack callBack)
         {
             var ranked = Ranked(gameName);
             if (ranked.Count == 0) callBack.OnException(new App42Exception("No scores for " + gameName, 404));
-            else callBack.OnSuccess(new Game { name = gameName, scoreList = ranked.Take(max).ToList() });
+            else callBack.OnSuccess(new Game { scoreList = ranked.Take(max).ToList() });
         }
 
         public void GetUserRanking(string gameName, string userName, App42CallBack callBack)
         {
             var mine = Ranked(gameName).FirstOrDefault(s => s.userName == userName);
             if (mine == null) callBack.OnException(new App42Exception("No score of " + userName + " in " + gameName, 404));
-            else callBack.OnSuccess(new Game { name = gameName, scoreList = { mine } });
+            else callBack.OnSuccess(new Game { scoreList = { mine } });
         }
 
         static List<Game.Score> Ranked(string gameName) =>
@@ -97,7 +96,6 @@ namespace com.shephertz.app42.paas.sdk.csharp.user
         internal string password;
         Profile _profile = new Profile();
 
-        public string GetUserName() => userName;
         public Profile GetProfile() => _profile;
 
         public class Profile

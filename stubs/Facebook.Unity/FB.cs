@@ -11,10 +11,10 @@ namespace Facebook.Unity
     public delegate void HideUnityDelegate(bool isUnityShown);
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-    public enum HttpMethod { GET, POST, DELETE }
+    public enum HttpMethod { GET }
 
     public interface IResult { string Error { get; } }
-    public interface ILoginResult : IResult { AccessToken AccessToken { get; } }
+    public interface ILoginResult : IResult { }
     public interface IGraphResult : IResult
     {
         IDictionary<string, object> ResultDictionary { get; }
@@ -27,7 +27,6 @@ namespace Facebook.Unity
     sealed class Result : ILoginResult, IGraphResult, IShareResult, IAppInviteResult, IAppRequestResult
     {
         public string Error { get; set; }
-        public AccessToken AccessToken { get; set; }
         public IDictionary<string, object> ResultDictionary { get; set; } = new Dictionary<string, object>();
         public Texture2D Texture { get; set; }
         public string PostId { get; set; }
@@ -61,7 +60,7 @@ namespace Facebook.Unity
         {
             var result = new Result();
             if (TestUserId == null) result.Error = "Login failed: no test account";
-            else AccessToken.CurrentAccessToken = result.AccessToken = new AccessToken("token-" + TestUserId, TestUserId);
+            else AccessToken.CurrentAccessToken = new AccessToken("token-" + TestUserId, TestUserId);
             callback?.Invoke(result);
         }
 

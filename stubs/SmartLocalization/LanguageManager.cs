@@ -2,8 +2,6 @@
 // Application.dataPath/Resources/Localization/<code>.json, a JSON object of key to text.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Linq;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -35,12 +33,6 @@ namespace SmartLocalization
         public event ChangeLanguageEventHandler OnChangeLanguage;
 
         public string CurrentLanguage { get; private set; }
-
-        static string Folder => Path.Combine(Application.dataPath, "Resources", "Localization");
-
-        /// <summary>The language codes that have a strings file.</summary>
-        public List<string> GetSupportedLanguages() =>
-            Directory.Exists(Folder) ? Directory.GetFiles(Folder, "*.json").Select(Path.GetFileNameWithoutExtension).ToList() : new List<string>();
 
         void Load(string languageCode)
         {

@@ -3,18 +3,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
+    public enum AnalyticsResult { Ok }
 
     public static class Analytics
     {
-        public static string UserId { get; private set; }
         public static readonly List<KeyValuePair<string, IDictionary<string, object>>> Events = new List<KeyValuePair<string, IDictionary<string, object>>>();
-
-        public static AnalyticsResult SetUserId(string userId)
-        {
-            UserId = userId;
-            return AnalyticsResult.Ok;
-        }
 
         public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData = null)
         {
