@@ -5,10 +5,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
 {
-    public partial class UIBehaviour : MonoBehaviour
-    {
-        public bool IsActive() => isActiveAndEnabled;
-    }
+    public partial class UIBehaviour : MonoBehaviour { }
 }
 
 namespace UnityEngine.UI
@@ -18,41 +15,27 @@ namespace UnityEngine.UI
     public partial class Graphic : UIBehaviour
     {
         public virtual Color color { get; set; } = Color.white;
-        public bool raycastTarget { get; set; } = true;
-        public RectTransform rectTransform => (RectTransform)transform;
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => color = new Color(color.r, color.g, color.b, alpha);
     }
 
     public partial class MaskableGraphic : Graphic { }
 
     public partial class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite { get; set; }
         public Sprite overrideSprite { get => _override ?? sprite; set => _override = value; }
         Sprite _override;
         public float fillAmount { get; set; } = 1;
-        public Type type { get; set; }
-        public bool preserveAspect { get; set; }
-        public void SetNativeSize() { }
-    }
-
-    public partial class RawImage : MaskableGraphic
-    {
-        public Texture texture { get; set; }
     }
 
     public partial class Text : MaskableGraphic
     {
         public virtual string text { get; set; } = "";
-        public int fontSize { get; set; } = 14;
     }
 
     public partial class Selectable : UIBehaviour
     {
         public bool interactable { get; set; } = true;
         public virtual void Select() { }
-        public bool IsInteractable() => interactable;
     }
 
     public partial class Button : Selectable
@@ -103,8 +86,6 @@ namespace UnityEngine.UI
         public void RegisterToggle(Toggle toggle) { if (!_toggles.Contains(toggle)) _toggles.Add(toggle); }
         public void UnregisterToggle(Toggle toggle) => _toggles.Remove(toggle);
         public bool AnyTogglesOn() => _toggles.Any(t => t.isOn);
-        public IEnumerable<Toggle> ActiveToggles() => _toggles.Where(t => t.isOn);
-        public void SetAllTogglesOff() { foreach (var t in _toggles.ToList()) { bool old = allowSwitchOff; allowSwitchOff = true; t.isOn = false; allowSwitchOff = old; } }
 
         public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
         {
@@ -137,7 +118,6 @@ namespace UnityEngine.UI
         }
 
         public void ActivateInputField() => isFocused = true;
-        public void DeactivateInputField() { isFocused = false; onEndEdit.Invoke(_text); }
     }
 
     public partial class Slider : Selectable
@@ -161,8 +141,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(_value);
             }
         }
-
-        public float normalizedValue { get => maxValue == minValue ? 0 : (value - minValue) / (maxValue - minValue); set => this.value = minValue + value * (maxValue - minValue); }
     }
 
     public partial class ScrollRect : UIBehaviour
@@ -171,10 +149,6 @@ namespace UnityEngine.UI
         Vector2 _normalized;
         public RectTransform content { get; set; }
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
-        public Vector2 velocity { get; set; }
-        public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
-        public float horizontalNormalizedPosition { get => _normalized.x; set => normalizedPosition = new Vector2(value, _normalized.y); }
         public float verticalNormalizedPosition { get => _normalized.y; set => normalizedPosition = new Vector2(_normalized.x, value); }
 
         public Vector2 normalizedPosition
@@ -182,8 +156,6 @@ namespace UnityEngine.UI
             get => _normalized;
             set { if (_normalized == value) return; _normalized = value; onValueChanged.Invoke(value); }
         }
-
-        public void StopMovement() => velocity = Vector2.zero;
     }
 
     public partial class CanvasScaler : UIBehaviour
@@ -191,40 +163,11 @@ namespace UnityEngine.UI
         public float matchWidthOrHeight { get; set; }
     }
 
-    public abstract partial class LayoutGroup : UIBehaviour
-    {
-        public RectOffset padding { get; set; } = new RectOffset();
-    }
+    public abstract partial class LayoutGroup : UIBehaviour { }
 
     public partial class GridLayoutGroup : LayoutGroup
     {
         public Vector2 cellSize { get; set; } = new Vector2(100, 100);
-        public Vector2 spacing { get; set; }
         public int constraintCount { get; set; }
-    }
-
-    public abstract partial class HorizontalOrVerticalLayoutGroup : LayoutGroup
-    {
-        public float spacing { get; set; }
-    }
-
-    public partial class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public partial class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-
-    public partial class LayoutElement : UIBehaviour
-    {
-        public float preferredWidth { get; set; } = -1;
-        public float preferredHeight { get; set; } = -1;
-        public bool ignoreLayout { get; set; }
-    }
-
-    public partial class ContentSizeFitter : UIBehaviour { }
-}
-
-namespace UnityEngine
-{
-    public partial class RectOffset
-    {
-        public int left, right, top, bottom;
     }
 }
