@@ -65,7 +65,6 @@ namespace UnityEngine
 
         static string Root => Path.GetDirectoryName(Path.GetFullPath(Application.dataPath));
 
-        public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
         public Object LoadAsset(string name, Type type) => AssetFiles.Load(Root, name, type);
 
         /// <summary>The sub-assets are named by the lines of the asset's file (e.g. the sprites of a sheet).</summary>

@@ -6,15 +6,11 @@ namespace UnityEngine
 {
     public partial class Sprite : Object { }
 
-    public partial class Texture : Object
-    {
-        public int width { get; set; }
-        public int height { get; set; }
-    }
+    public partial class Texture : Object { }
 
     public partial class Texture2D : Texture
     {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height) { }
     }
 
     public partial class TextAsset : Object
@@ -37,8 +33,6 @@ namespace UnityEngine
         public readonly List<string> Triggers = new List<string>();
         public string State { get; private set; }
         public void SetTrigger(string name) => Triggers.Add(name);
-        public void ResetTrigger(string name) => Triggers.Remove(name);
         public void Play(string stateName) => State = stateName;
-        public void SetBool(string name, bool value) { }
     }
 }

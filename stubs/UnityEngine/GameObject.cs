@@ -17,9 +17,6 @@ namespace UnityEngine
         /// <summary>A blank object standing for a prefab: it answers GetComponent&lt;T&gt; by adding T.</summary>
         public bool IsPlaceholder { get; set; }
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -52,8 +49,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) => EngineLoop.AllObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-
         public void SetActive(bool value)
         {
             if (_activeSelf == value) return;
@@ -67,7 +62,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (var req in type.GetCustomAttributes<RequireComponent>(true))
-                foreach (var r in new[] { req.m_Type0, req.m_Type1 })
+                foreach (var r in new[] { req.m_Type0 })
                     if (r != null && !r.IsAbstract && GetComponent(r) == null) AddComponent(r);
             var c = (Component)Activator.CreateInstance(type, true);
             c.name = name;
@@ -118,17 +113,6 @@ namespace UnityEngine
                 if (found != null) return found;
             }
             return default;
-        }
-
-        public bool CompareTag(string t) => tag == t;
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            foreach (var c in components.ToList())
-            {
-                var m = EngineLoop.FindMethod(c.GetType(), methodName);
-                if (m != null) m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { value });
-            }
         }
 
         /// <summary>Copies the hierarchy as Unity's Instantiate does: fields that point inside it point into the copy.</summary>

@@ -34,7 +34,6 @@ namespace UnityEngine
         public static bool WasLastUpdatedFromServer() => _fetched;
 
         public static int GetInt(string key, int defaultValue = 0) => Values[key] != null ? (int)Values[key] : defaultValue;
-        public static bool HasKey(string key) => Values[key] != null;
 
         sealed class Fetch : MonoBehaviour
         {

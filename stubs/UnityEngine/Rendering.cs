@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): Camera, Canvas and ParticleSystem; they keep their settings, nothing is drawn.
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceCamera }
 
     /// <summary>An orthographic camera: viewport (0,0)-(1,1) spans 2·orthographicSize high and aspect times that wide around its position.</summary>
     public partial class Camera : Behaviour

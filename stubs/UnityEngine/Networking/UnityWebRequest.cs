@@ -25,11 +25,8 @@ namespace UnityEngine.Networking
     {
         internal UnityWebRequestAsyncOperation(UnityWebRequest request)
         {
-            webRequest = request;
             isDone = false;
         }
-
-        public UnityWebRequest webRequest { get; }
     }
 
     public abstract class UploadHandler : IDisposable
@@ -55,7 +52,6 @@ namespace UnityEngine.Networking
 
     public partial class UnityWebRequest : IDisposable
     {
-        public const string kHttpVerbGET = "GET";
         public const string kHttpVerbPOST = "POST";
 
         static readonly HttpClient Client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
@@ -71,28 +67,15 @@ namespace UnityEngine.Networking
             this.method = method;
         }
 
-        public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler) : this(url, method)
-        {
-            this.downloadHandler = downloadHandler;
-            this.uploadHandler = uploadHandler;
-        }
-
-        /// <summary>A POST of form data: postData goes URL-encoded, as Unity sends it.</summary>
-        public static UnityWebRequest Post(string uri, string postData) =>
-            new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(),
-                new UploadHandlerRaw(Encoding.UTF8.GetBytes(Uri.EscapeDataString(postData ?? ""))) { contentType = "application/x-www-form-urlencoded" });
-
         public string url { get; set; }
         public string method { get; set; }
         /// <summary>Seconds before the request is given up as a network error; 0 waits for ever.</summary>
         public int timeout { get; set; }
         public UploadHandler uploadHandler { get; set; }
         public DownloadHandler downloadHandler { get; set; }
-        public long responseCode { get; private set; }
         public string error { get; private set; }
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get; private set; }
-        public bool isDone => _operation != null && _operation.isDone;
 
         public void SetRequestHeader(string name, string value) => _headers[name] = value;
 
@@ -138,7 +121,6 @@ namespace UnityEngine.Networking
             }
             lock (Pending)
             {
-                responseCode = code;
                 isNetworkError = failure != null;
                 isHttpError = failure == null && code >= 400;
                 error = failure ?? (isHttpError ? "HTTP/1.1 " + code + " " + reason : null);

@@ -5,7 +5,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public partial struct Scene
     {
@@ -25,12 +25,6 @@ namespace UnityEngine.SceneManagement
             foreach (var root in EngineLoop.roots.Where(r => !r.dontDestroyOnLoad).ToList()) EngineLoop.DestroyNow(root);
             _active = new Scene { name = sceneName };
             sceneLoaded?.Invoke(_active, LoadSceneMode.Single);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            LoadScene(sceneName);
-            return new AsyncOperation();
         }
     }
 }

@@ -16,7 +16,7 @@ namespace UnityEngine
 
 namespace UnityEngine.SocialPlatforms
 {
-    public enum UserState { Online, OnlineAndAway, OnlineAndBusy, Offline, Playing }
+    public enum UserState { Online, Offline }
 
     public interface IUserProfile
     {
