@@ -90,7 +90,8 @@ namespace SellaRo.Assets.Scripts.Client.InGamePurchase
 
         /// <summary>
         /// The server checks the receipt and grants the product; the purchase stays pending until
-        /// its rewards are collected. A refused receipt or a network error reports a failure.
+        /// its rewards are collected. A refused receipt reports a failure; a network error reports
+        /// a network error.
         /// </summary>
         public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
         {
@@ -113,7 +114,7 @@ namespace SellaRo.Assets.Scripts.Client.InGamePurchase
                 userData.AdRemoved = response.AdRemoved;
                 userData.DoubleStamina = response.DoubleStamina;
                 PurchaseSuccessHandler?.Invoke(product, response.Rewards, () => _controller.ConfirmPendingPurchase(product));
-            }, (error, details) => PurchaseFailedHandler?.Invoke(product, error, null));
+            }, (error, details) => NetworkErrorHandler?.Invoke(error, details));
             return PurchaseProcessingResult.Pending;
         }
 

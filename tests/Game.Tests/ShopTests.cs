@@ -223,6 +223,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFreeGiftTheServerRefusesShowsItsErrorInAPopup()
+        {
+            var shop = OpenShop();
+            Tap(shop.ButtonWatchAds);
+            Tap(WaitFor<WatchAdsConfirmScreen>().ButtonYes);
+            Collect();
+            ClientUser.FreeGiftCountDown = TimeSpan.Zero;
+            EngineLoop.Run(1);
+            Tap(shop.ButtonWatchAds);
+            Tap(WaitFor<WatchAdsConfirmScreen>().ButtonYes);
+            Assert.Equal("The free gift is not ready", PopupText());
+        }
+
+        [Fact]
         public void DismissingTheOfferWallRefreshesTheInventoryAndShowsTheNewDiamonds()
         {
             var shop = OpenShop();

@@ -129,6 +129,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PlayStaysDisabledUntilAgreeIsTicked()
+        {
+            Launch();
+            Assert.False(ButtonOf(WaitFor<TermsAndConditionsPopup>(), "_buttonPlay").interactable);
+            AgreeToTerms();
+            EngineLoop.Run(1);
+            Assert.Null(Find<TermsAndConditionsPopup>());
+        }
+
+        [Fact]
         public void SecondLaunchLogsInToTheStoredUserAndGoesStraightToMainScreen()
         {
             LaunchToMainScreen();

@@ -20,6 +20,7 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens {
             // Forces the toggle off on every open, so acceptance is never carried over from the
             // inspector.
             _agreeToggle.isOn = false;
+            _buttonPlay.interactable = false;
 
             _buttonEULA.onClick.AddListener(OnButtonEULAClicked);
 

@@ -44,7 +44,11 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens
                 response =>
                 {
                     userData.FreeGiftCountDown = response.FreeGiftCountDown;
-                    if (!response.Result) return;
+                    if (!response.Result)
+                    {
+                        ScreenStack.Instance.PopupNoCloseButton(response.ErrorMessage, "UI.Common.OK");
+                        return;
+                    }
                     ScreenStack.Instance.StartCoroutine(ScreenStack.Instance.PushScreenNew<PurchaseSuccessScreen>(
                         "Screens/PurchaseSuccessScreen/Screen", screen =>
                         {
