@@ -411,16 +411,16 @@ namespace GameServer
         /// <summary>The campaign levels, read from the game's config file by GamePlayConfigManager.</summary>
         Dictionary<GlobalCommon.CampaignRace, Dictionary<int, CampaignLevelConfigData>> CampaignLevels
         {
-            get
-            {
-                if (_campaignLevels != null)
-                    return _campaignLevels;
-                var configs = new GamePlayConfigManager();
-                var path = Path.Combine(Application.dataPath, "GameResources", "ConfigFiles", "GamePlayConfigs.bytes");
-                using (var reader = new BinaryReader(File.OpenRead(path)))
-                    configs.Deserialize(reader);
-                return _campaignLevels = configs.CampaignLevelConfigs;
-            }
+            get { return _campaignLevels ?? (_campaignLevels = ReadConfig<GamePlayConfigManager>("GamePlayConfigs").CampaignLevelConfigs); }
+        }
+
+        /// <summary>A config file of the game's ConfigFiles bundle, read by the config's own Deserialize.</summary>
+        static T ReadConfig<T>(string name) where T : IBinarySerializable, new()
+        {
+            var config = new T();
+            using (var reader = new BinaryReader(File.OpenRead(Path.Combine(Application.dataPath, "GameResources", "ConfigFiles", name + ".bytes"))))
+                config.Deserialize(reader);
+            return config;
         }
     }
 }

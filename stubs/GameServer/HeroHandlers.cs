@@ -1,10 +1,8 @@
 // Stands in for the game server: hero level-ups and tier-ups.
-using System.IO;
 using System.Linq;
 using Assets.Scripts.Client.Common;
 using Common.Assets.Scripts.Common;
 using SellaRo.Assets.Scripts.Common.HttpMessages;
-using UnityEngine;
 
 namespace GameServer
 {
@@ -15,15 +13,7 @@ namespace GameServer
         /// <summary>The hero experience table, read from the game's config file by UserHeroExperienceManager.</summary>
         UserHeroExperienceManager HeroExperience
         {
-            get
-            {
-                if (_heroExperience != null)
-                    return _heroExperience;
-                var table = new UserHeroExperienceManager();
-                using (var reader = new BinaryReader(File.OpenRead(Path.Combine(Application.dataPath, "GameResources", "ConfigFiles", "UserHeroExpTable.bytes"))))
-                    table.Deserialize(reader);
-                return _heroExperience = table;
-            }
+            get { return _heroExperience ?? (_heroExperience = ReadConfig<UserHeroExperienceManager>("UserHeroExpTable")); }
         }
 
         /// <summary>

@@ -193,7 +193,8 @@ namespace UnityEngine
     {
         static Dictionary<string, string> _layouts;
 
-        /// <summary>The file that names the elements of the serialized lists the code indexes ("Type.Field = count" or "= Type, Type").</summary>
+        /// <summary>The file that names the elements of the serialized lists the code indexes ("Type.Field = count" or "= Type, Type"),
+        /// and the children a prefab holds ("Type.Children = Type, Type").</summary>
         public static string LayoutsPath { get; set; }
 
         public static GameObject Create(string name)
@@ -255,6 +256,7 @@ namespace UnityEngine
                         }
                     }
                 }
+            foreach (var child in Items(c.GetType().Name + ".Children", null)) Child(c, child.Name, child);
             GroupToggles(c);
         }
 

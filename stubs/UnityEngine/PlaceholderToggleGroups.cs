@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): a blank prefab's toggles that its layout line
 // "Type.ToggleGroup = fieldA, fieldB" names (a field may hold a list of toggles) share one ToggleGroup, the
 // component's own ToggleGroup field if it has one, and the first of them starts on, as the prefab built for it
-// would; "Type.Children = TypeA, TypeB" gives the prefab a child holding each of those components.
+// would.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         static void GroupToggles(Component c)
         {
-            foreach (var type in Items(c.GetType().Name + ".Children", null)) Child(c, type.Name, type);
             if (!Layouts.TryGetValue(c.GetType().Name + ".ToggleGroup", out var spec)) return;
             var fields = c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             var group = fields.Select(f => f.GetValue(c)).OfType<ToggleGroup>().FirstOrDefault() ?? c.gameObject.AddComponent<ToggleGroup>();
