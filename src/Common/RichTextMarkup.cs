@@ -59,7 +59,7 @@ namespace SellaRo.Assets.Scripts.Client.Common
         /// Tags nest from the inside out: bold, italic, size, then color. Bold and red give
         /// &lt;color=#FF0000FF&gt;&lt;b&gt;x&lt;/b&gt;&lt;/color&gt;.
         /// </summary>
-        public string ToString()
+        public override string ToString()
         {
             var content = _content;
             if (Bold)

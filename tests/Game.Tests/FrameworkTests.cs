@@ -142,6 +142,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ResourceManagerKeepsAnAssetLoadedTwoWaysApart()
+        {
+            var loaded = new List<GameObject>();
+            ResourceManager.LoadAssetAsync<GameObject>("Menu", "Screens/Both/Screen", loaded.Add);
+            Assert.NotNull(ResourceManager.LoadAsset<GameObject>("Menu", "Screens/Both/Screen"));
+            Assert.True(EngineLoop.RunUntil(() => loaded.Count == 1, 2));
+
+            Assert.NotNull(ResourceManager.LoadAsset<Sprite>("Menu", "Common/Textures/Sheet"));
+            Assert.NotNull(ResourceManager.LoadSubAssets<Sprite>("Menu", "Common/Textures/Sheet"));
+            Assert.NotNull(ResourceManager.LoadSubAssets<Sprite>("Menu", "Common/Textures/Sheet2"));
+            Assert.NotNull(ResourceManager.LoadAsset<Sprite>("Menu", "Common/Textures/Sheet2"));
+        }
+
+        [Fact]
         public void LoadingScreenShowsATipInTheCurrentLanguageAndFollowsLanguageChanges()
         {
             var screen = Placeholders.Create("LoadingScreen").GetComponent<LoadingScreen>();

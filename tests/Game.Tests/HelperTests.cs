@@ -14,6 +14,7 @@ namespace Game.Tests
             var text = new RichTextMarkup("x").SetBold().SetItalic().SetSize(20).SetColor(Color.red).ToString();
             Assert.Equal("<color=#FF0000FF><size=20><i><b>x</b></i></size></color>", text);
             Assert.Equal("x", new RichTextMarkup("x").ToString());
+            Assert.Equal("a <b>x</b>", string.Format("a {0}", new RichTextMarkup("x").SetBold()));
         }
 
         [Fact]

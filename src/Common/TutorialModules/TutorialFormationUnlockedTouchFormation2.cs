@@ -20,11 +20,13 @@ namespace SellaRo.Assets.Scripts.Client.Common.TutorialModules
         {
             base.OnUserFinished();
             CardSelectionPanel panel = MainScreen.Instance.GetSubPanel<CardSelectionPanel>((int)eBottomPanelType.Inventory);
-            // Setting isOn alone may not reach the panel's listeners, so the change event is
-            // raised by hand next.
+            // Setting isOn raises the change event only when the toggle was off, so it is
+            // raised by hand next when the toggle was already on.
+            var wasOn = panel.BattleFormationToggles[(int)eBattleFormationType.Formation2].isOn;
             panel.BattleFormationToggles[(int)eBattleFormationType.Formation2].isOn = true;
             // Invoking with true runs the same handlers as a real tap on the toggle.
-            panel.BattleFormationToggles[(int)eBattleFormationType.Formation2].onValueChanged.Invoke(true);
+            if (wasOn)
+                panel.BattleFormationToggles[(int)eBattleFormationType.Formation2].onValueChanged.Invoke(true);
             TutorialManager.Instance.DisplayTutorial(TutorialManager.TutorialType.TutorialFormationUnlocked_Formation2, 0.0f);
         }
     }

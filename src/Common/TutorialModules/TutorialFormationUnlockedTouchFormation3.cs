@@ -21,9 +21,12 @@ namespace SellaRo.Assets.Scripts.Client.Common.TutorialModules
             base.OnUserFinished();
             CardSelectionPanel panel = MainScreen.Instance.GetSubPanel<CardSelectionPanel>((int)eBottomPanelType.Inventory);
             // Index comes from the formation enum, so the toggle list must follow the enum order.
+            var wasOn = panel.BattleFormationToggles[(int)eBattleFormationType.Formation3].isOn;
             panel.BattleFormationToggles[(int)eBattleFormationType.Formation3].isOn = true;
-            // Raised by hand so the panel reacts as it would to a real tap.
-            panel.BattleFormationToggles[(int)eBattleFormationType.Formation3].onValueChanged.Invoke(true);
+            // Raised by hand when the toggle was already on, so the panel reacts as it would to a
+            // real tap; otherwise setting isOn has raised it.
+            if (wasOn)
+                panel.BattleFormationToggles[(int)eBattleFormationType.Formation3].onValueChanged.Invoke(true);
             TutorialManager.Instance.DisplayTutorial(TutorialManager.TutorialType.TutorialFormationUnlocked_Formation3, 0.0f);
         }
     }

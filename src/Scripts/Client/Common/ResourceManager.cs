@@ -165,12 +165,13 @@ namespace Scripts.Client.Common
             // A cache hit still goes through a pending action, so callers get the same completion
             // path as for a real load.
             if (assetMap.ContainsKey(fullAssetName))
-                return PendingAction.CreateEmpty(action => { if (onSuccess != null) onSuccess(assetMap[fullAssetName] as T); });
+                return PendingAction.CreateEmpty(action => { if (onSuccess != null && assetMap[fullAssetName] != null) onSuccess(assetMap[fullAssetName] as T); });
 
             // A second request for a name already loading waits until the first load writes the
-            // cache, instead of starting a duplicate load.
+            // cache, instead of starting a duplicate load. Like the first load, it calls onSuccess
+            // only when the asset was loaded.
             if (PendingLoadAssetNames.Contains(fullAssetName))
-                return PendingAction.CreateNewWithGenericArg("waiting", WaitForPendingLoadAsset, action => { if (onSuccess != null) onSuccess(assetMap[fullAssetName] as T); }, assetBundleName, typeHash, fullAssetName);
+                return PendingAction.CreateNewWithGenericArg("waiting", WaitForPendingLoadAsset, action => { if (onSuccess != null && assetMap[fullAssetName] != null) onSuccess(assetMap[fullAssetName] as T); }, assetBundleName, typeHash, fullAssetName);
 
             // Marked pending before the load runs, so requests made before it completes take the
             // waiting branch above.
@@ -180,9 +181,9 @@ namespace Scripts.Client.Common
                 var a = action as LoadAssetAsync;
                 PendingLoadAssetNames.Remove(fullAssetName);
                 // The result is cached even when the load failed. Any waiters then finish, and
-                // later requests get the stored result instead of retrying. Add throws if the name
-                // was already cached by the synchronous LoadAsset in the meantime.
-                assetMap.Add(fullAssetName, a.LoadedAsset);
+                // later requests get the stored result instead of retrying. It replaces the entry
+                // that a synchronous LoadAsset may have cached in the meantime.
+                assetMap[fullAssetName] = a.LoadedAsset;
 
                 if (a.Success)
                 {
@@ -250,16 +251,15 @@ namespace Scripts.Client.Common
         }
 
         /// <summary>
-        /// The array of sub-assets is cached under the main asset's name, in the same type slot as
-        /// a single asset of type T. The two therefore share keys, and the "as T[]" cast returns
-        /// null if a single asset was cached first.
+        /// The array of sub-assets is cached under the main asset's name, in the type slot of T[],
+        /// apart from a single asset of type T loaded from the same path.
         /// </summary>
         public static T[] LoadSubAssets<T>(string assetBundleName, string mainAssetRelativePath) where T : Object
         {
             assetBundleName = assetBundleName.ToLower();
 
             var typeExtName = FindAssetTypeExtName(typeof (T));
-            var typeHash = typeof(T).GetHashCode();
+            var typeHash = typeof(T[]).GetHashCode();
             Dictionary<string, object> assetMap = null;
             if (!LoadedAssetsMap.ContainsKey(assetBundleName))
             {
@@ -440,12 +440,12 @@ namespace Scripts.Client.Common
         }
 
         /// <summary>
-        /// Polls once per frame with no timeout. It ends only when the first load stores a result,
-        /// which it does on failure too.
+        /// Polls once per frame with no timeout. It ends when the first load has finished and
+        /// stored its result, which it does on failure too, even if the bundle was unloaded meanwhile.
         /// </summary>
         static IEnumerator WaitForPendingLoadAsset(string assetBundleName, int typeHash, string fullAssetName)
         {
-            while (!LoadedAssetsMap[assetBundleName][typeHash].ContainsKey(fullAssetName))
+            while (PendingLoadAssetNames.Contains(fullAssetName))
                 yield return null;
         }
 
