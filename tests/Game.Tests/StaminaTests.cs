@@ -149,6 +149,7 @@ namespace Game.Tests
             LaunchToMainScreen();
             var user = ClientUserDataManager.Instance.UserData;
             var diamonds = user.InventoryData.Diamond;
+            var mythril = user.InventoryData.Mythril;
             var rewards = new System.Collections.Generic.List<ClientRewardBase> {new ClientRewardDiamond {Quantity = 5}, new ClientRewardMythril {Quantity = 2}};
             var bonus = Push<DailyBonusScreen>("Screens/DailyBonusScreen/Screen", s => s.Setup(3, rewards));
             var panels = bonus.GetComponentsInChildren<DailyBonusPanel>();
@@ -158,6 +159,20 @@ namespace Game.Tests
             ButtonOf(gotScreen, "ButtonOk").onClick.Invoke();
             bonus.ButtonClose.onClick.Invoke();
             Assert.Equal(diamonds + 5, user.InventoryData.Diamond);
+            Assert.Equal(mythril + 2, user.InventoryData.Mythril);
+        }
+
+        [Fact]
+        public void TheBackKeyClosesTheDailyBonusAndGrantsItToo()
+        {
+            Launch();
+            AgreeToTerms();
+            ButtonOf(WaitFor<DailyBonusYouGotScreen>(), "ButtonOk").onClick.Invoke();
+            WaitFor<DailyBonusScreen>();
+            Input.PressKey(KeyCode.Escape);
+            EngineLoop.Run(1);
+            Assert.Null(Find<DailyBonusScreen>());
+            Assert.Equal(_server.Users.Values.Single().InventoryData.Gold, ClientUserDataManager.Instance.UserData.InventoryData.Gold);
         }
 
         [Fact]

@@ -13,8 +13,8 @@ using UnityEngine.UI;
 namespace SellaRo.Assets.Scripts.Client.UI.Screens
 {
     /// <summary>
-    /// Shows one panel per day of the login-streak table, ticks today's panel, and grants the first
-    /// pending reward when closed.
+    /// Shows one panel per day of the login-streak table, ticks today's panel, and grants the
+    /// pending rewards when closed.
     /// </summary>
     public class DailyBonusScreen : SellaRo.Assets.Scripts.Client.UI.BasicControls.EscapableScreen
     {
@@ -59,16 +59,20 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens
 
         private void OnButtonCloseClicked()
         {
-            // Only the first reward in the list is granted here, even though the popup lists all
-            // of them.
             if (_rewards.Any())
             {
-                _rewards[0].Reward(global::Assets.Scripts.Client.Common.User.ClientUserDataManager.Instance.UserData,
-                    GlobalCommon.SourceAndSinks.Source_DailyRewards);
+                foreach (var reward in _rewards)
+                    reward.Reward(global::Assets.Scripts.Client.Common.User.ClientUserDataManager.Instance.UserData,
+                        GlobalCommon.SourceAndSinks.Source_DailyRewards);
                 // Raised after granting so inventory views refresh with the new totals.
                 global::Assets.Scripts.Client.Common.User.ClientUserDataManager.Instance.FireUserInventoryDataRefreshedEvent();
             }
             ScreenStack.Instance.RemoveScreen(this);
+        }
+
+        public override void Escape()
+        {
+            OnButtonCloseClicked();
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens
 
         private void OnButtonCloseClicked()
         {
-            // Closing keeps the typed text as the draft; submitting does not touch the draft.
+            // Closing keeps the typed text as the draft; a successful submit clears it.
             DraftContent = TextInput.text;
             ScreenStack.Instance.RemoveScreen(this);
         }
@@ -78,6 +78,7 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens
                     response =>
                     {
                         CanEscape = true;
+                        DraftContent = string.Empty;
                         ScreenStack.Instance.PopupNoCloseButton("Thank you very much for submitting feedback!", "UI.Common.OK", () =>
                         {
                             // The form closes only after the player confirms the thank-you popup;

@@ -145,9 +145,9 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens
                 {
                     foreach (var reward in response.Rewards)
                     {
-                        // Only the three-day leaderboards are tagged as a leaderboard source; the
-                        // daily ones fall under Unknown.
-                        reward.Reward(ClientUserDataManager.Instance.UserData, isLeaderboardRewards ? GlobalCommon.SourceAndSinks.SourceLeaderboardDailyReward : GlobalCommon.SourceAndSinks.Unknown);
+                        // The daily and three-day leaderboards are tagged as the leaderboard source,
+                        // as the social panel tags them; the others fall under Unknown.
+                        reward.Reward(ClientUserDataManager.Instance.UserData, isLeaderboardRewards ? GlobalCommon.SourceAndSinks.Source_Leaderboards : GlobalCommon.SourceAndSinks.Unknown);
                     }
                 }
 
@@ -190,7 +190,9 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens
         private bool IsLeaderboardRewards(UserPendingRewardData reward)
         {
             return reward.RewardSource == ClientRewardBase.RewardSource.LeaderboardThreeDaysCardsGot || reward.RewardSource == ClientRewardBase.RewardSource.LeaderboardThreeDaysWinFight ||
-                   reward.RewardSource == ClientRewardBase.RewardSource.LeaderboardThreeDaysTotalComboCount;
+                   reward.RewardSource == ClientRewardBase.RewardSource.LeaderboardThreeDaysTotalComboCount ||
+                   reward.RewardSource == ClientRewardBase.RewardSource.LeaderboardDailyCardsGot || reward.RewardSource == ClientRewardBase.RewardSource.LeaderboardDailyWinFight ||
+                   reward.RewardSource == ClientRewardBase.RewardSource.LeaderboardDailyTotalComboCount;
         }
     }
 }

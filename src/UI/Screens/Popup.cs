@@ -28,7 +28,7 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens
         public string Contents = "Contents";
         public string CloseText = "OK";
 
-        private bool _closing;
+        protected bool _closing;
 
         protected virtual void Start()
         {

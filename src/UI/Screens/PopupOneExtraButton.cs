@@ -41,7 +41,13 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens
         private void OnExtraButtonClicked()
         {
             // The flag is read in OnAfterFadeout, which picks the event to raise once the screen
-            // is gone. Unlike the close button, this button has no double-click guard.
+            // is gone. Like the close button, it is ignored once the popup is closing.
+            if (_closing)
+            {
+                return;
+            }
+
+            _closing = true;
             _extraButtonClicked = true;
             ScreenStack.Instance.RemoveScreen(this, ScreenFade.FadeoutTypes.None);
         }

@@ -32,19 +32,19 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens {
 
         private void OnButtonOkClicked() {
             var playerData = ClientUserDataManager.Instance.UserData;
+            var nickname = InputField.text;
             var request =
                 new SetUserNicknameMessage(new SetUserNicknameMessage.RequestData {
                     UserId = playerData.UserId,
-                    Nickname = InputField.text
+                    Nickname = nickname
                 });
             var pendingAction = HttpMessageManager.SendHttpMessage<SetUserNicknameMessage.RequestData, SetUserNicknameMessage.ResponseData> (request, (SetUserNicknameMessage.ResponseData response) => {
                 if (!response.Result) {
                     Debug.LogError(response.ErrorMessage);
                 }
                 else {
-                    // Reads the input field again when the reply arrives rather than the value
-                    // that was sent.
-                    ClientUserDataManager.Instance.UserData.PlayerNickname = InputField.text;
+                    // Stores the value that was sent, not the field's text when the reply arrives.
+                    ClientUserDataManager.Instance.UserData.PlayerNickname = nickname;
                 }
 
                 // Finished fires and the popup closes whether or not the server accepted the

@@ -29,15 +29,17 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens.InGameHUD
 
         private void ButtonOkClicked()
         {
-            // Each button disables itself before leaving, so a second click cannot start another
-            // transition.
+            // Each button disables both buttons before leaving, so a second click cannot start
+            // another transition.
             ButtonOk.interactable = false;
+            ButtonGoToShop.interactable = false;
             Screens.MainScreen.StartupPanelIndex = 0;
             BackToMenu();
         }
 
         private void ButtonGoToShopClicked()
         {
+            ButtonOk.interactable = false;
             ButtonGoToShop.interactable = false;
             // The startup panel index picks which main menu panel opens after the scene load, with
             // 0 for the default and 2 for the shop.

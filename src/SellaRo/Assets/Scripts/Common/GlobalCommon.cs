@@ -59,7 +59,6 @@ namespace Common.Assets.Scripts.Common
             Source_TapjoyOfferWall,
             Source_DailyRewards,
             Source_Leaderboards,
-            SourceLeaderboardDailyReward,
             Source_FacebookInviteFriend,
             Source_Tutorials,
             Sink_Shop_RandomHeroCard,
