@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using Assets.Scripts.Client.Common;
 using Assets.Scripts.Client.Common.User;
@@ -206,6 +207,48 @@ namespace Game.Tests
             Assert.Equal(offer.Price.ToString(), _main.DiamondCount.text);
             Assert.Equal(ServerUser.InventoryData.Gold.ToString(), _main.GoldCount.text);
             Assert.Equal(ServerUser.InventoryData.Mythril, ClientUser.InventoryData.Mythril);
+        }
+
+        [Fact]
+        public void GoldPricedSpecialOffersShowTheirPriceInGoldAndAreBoughtWithGold()
+        {
+            var shop = OpenShop();
+            foreach (var offer in ServerUser.UserSpecialOffers.Concat(ClientUser.UserSpecialOffers))
+            {
+                offer.RequiredPriceType = UserSpecialOfferData.PriceType.Gold;
+                offer.Price = 100;
+            }
+            var gold = ClientUser.InventoryData.Gold;
+            const string price = "<size=150%><voffset=-0.15em><sprite name=\"Gold\"></voffset></size> 100";
+            EngineLoop.Step();
+            var heroOffer = Tiles<HeroCardSpecialOfferPanel>(shop)[0];
+            Assert.Equal(price, heroOffer.DiamondPrice.text);
+            Tap(heroOffer.ButtonBuy);
+            Collect();
+
+            ShowPage(shop.ResourcesToggle);
+            var rareOffer = Tiles<RareResourceSpecialOfferPanel>(shop).Single();
+            Assert.Equal(price, rareOffer.DiamondPrice.text);
+            Tap(rareOffer.ButtonBuy);
+            Collect();
+            Assert.Equal((gold - 200).ToString(), _main.GoldCount.text);
+        }
+
+        [Fact]
+        public void OnACommaDecimalDeviceTheBundlesOldPriceIsReadFromTheStoresDotDecimalPrice()
+        {
+            var shop = OpenShop();
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                ShowPage(shop.BundlesToggle);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            Assert.Equal("Was $9,99", Tiles<AdPlusStaminaBundlePanel>(shop).Single().OriginalPriceText.Text.text);
         }
 
         [Fact]

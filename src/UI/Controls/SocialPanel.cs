@@ -233,7 +233,13 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls
         private void OnDestroy()
         {
             // Stops outstanding requests so their callbacks do not write to this panel after it is
-            // destroyed.
+            // destroyed, and the fetch that waits for them, which would otherwise wait forever.
+            if (_fetchLeaderboardDataAction != null)
+            {
+                _fetchLeaderboardDataAction.Stop();
+                _fetchLeaderboardDataAction = null;
+            }
+
             if (_getTopScoresCallbackItem != null)
             {
                 _getTopScoresCallbackItem.ForceQuit();
@@ -270,10 +276,6 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls
             // Set a client side lock on refetching leaderboard score data for the specified leaderboard to avoid possible execcesive number of App42 backend requests.
             if (CanFetchLeaderboardData(leaderboardType))
             {
-                // Stamped before the requests, so a failed fetch still blocks retries for the
-                // interval.
-                LastFetchLeaderboardDataTimes[leaderboardType] = DateTime.Now;
-
                 _fetchingTopScores = true;
                 _fetchingUserNames = true;
                 _fetchingMyScore = true;
@@ -320,10 +322,13 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls
                 {
                     yield return null;
                 }
+
+                // Stamped once all three have answered, so a failed fetch still blocks retries for
+                // the interval, but one stopped with its panel leaves the next panel to fetch.
+                LastFetchLeaderboardDataTimes[leaderboardType] = DateTime.Now;
             }
 
-            // If the fetch was skipped and nothing was ever cached, the loop below throws on the
-            // missing key.
+            // A fetch is skipped only after one has filled the caches for this type.
             bool meOnLeaderboard = TopScores.ContainsKey(leaderboardType) && TopScores[leaderboardType].Any(ts => ts.userName == GetUserName(ClientUserDataManager.Instance.UserData.UserId));
 
             // Optional top rankers

@@ -95,10 +95,11 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls.MarketPlace
             this.OfferTitle.TextKey = heroCardPrototype.ClientDisplayName;
             this.OfferContentsText.text = string.Format("x{0}", specialOffer.RewardQuantity);
 
-            // Any price type other than Diamond shows the Mythril icon.
+            // Any price type other than Diamond is Gold, the other balance that the purchase reply
+            // carries.
             var priceType = specialOffer.RequiredPriceType == UserSpecialOfferData.PriceType.Diamond
                 ? InlineSpritesHelper.SpriteTag.Diamond
-                : InlineSpritesHelper.SpriteTag.Mythril;
+                : InlineSpritesHelper.SpriteTag.Gold;
             this.DiamondPrice.text = string.Format(
                 "{0} {1}",
                 InlineSpritesHelper.SetSizeAndVerticalOffset(
@@ -118,8 +119,9 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls.MarketPlace
                 return;
             }
 
-            // Compares the price against diamonds only, whatever the offer's price type.
-            if (_userSpecialOfferData.Price > ClientUserDataManager.Instance.UserData.InventoryData.Diamond)
+            // Compares the price against the balance of the offer's price type.
+            var inventory = ClientUserDataManager.Instance.UserData.InventoryData;
+            if (_userSpecialOfferData.Price > (_userSpecialOfferData.RequiredPriceType == UserSpecialOfferData.PriceType.Diamond ? inventory.Diamond : inventory.Gold))
             {
                 ScreenStack.Instance.PopupNoCloseButton("ErrorMessage.NotEnoughDiamond");
                 return;
@@ -141,11 +143,13 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls.MarketPlace
         }
 
         /// <summary>
-        /// The currency event always records 3 diamonds spent, whatever the offer price.
+        /// The currency event records the offer's price in its currency.
         /// </summary>
         private void OnSpecialOfferUsed(UseSpecialOfferMessage.ResponseData response)
         {
-            AnalyticsEventHelper.CurrencyEvent(GlobalCommon.SourceAndSinks.Sink_Shop_RandomHeroCard, GlobalCommon.CurrencyType.Diamond, -3);
+            AnalyticsEventHelper.CurrencyEvent(GlobalCommon.SourceAndSinks.Sink_Shop_RandomHeroCard,
+                _userSpecialOfferData.RequiredPriceType == UserSpecialOfferData.PriceType.Diamond ? GlobalCommon.CurrencyType.Diamond : GlobalCommon.CurrencyType.Gold,
+                -_userSpecialOfferData.Price);
             ScreenStack.Instance.StartCoroutine(
                 ScreenStack.Instance.PushScreenNew<PurchaseSuccessScreen>(
                 "Screens/PurchaseSuccessScreen/Screen",
@@ -195,22 +199,23 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls.MarketPlace
 
             if (offerHasBegun)
             {
-                // Once the offer has begun, this overwrites the text from Setup with a fixed 3
-                // diamonds every frame.
+                // Once the offer has begun, this shows the offer's price and currency as Setup does,
+                // replacing the countdown.
                 DiamondPrice.text = string.Format(
                     "{0} {1}",
                     InlineSpritesHelper.SetSizeAndVerticalOffset(
-                        InlineSpritesHelper.GetSpriteTag(InlineSpritesHelper.SpriteTag.Diamond),
+                        InlineSpritesHelper.GetSpriteTag(_userSpecialOfferData.RequiredPriceType == UserSpecialOfferData.PriceType.Diamond
+                            ? InlineSpritesHelper.SpriteTag.Diamond
+                            : InlineSpritesHelper.SpriteTag.Gold),
                         size: 150,
                         offsetY: -0.15f),
-                    3);
+                    _userSpecialOfferData.Price);
             }
             else
             {
                 var countDownForOffer = _userSpecialOfferData.AvailableFrom - now;
-                // Only the hours component is shown, so waits of a day or more wrap. For example,
-                // 1 day 2 h 5 min shows "02:05:00".
-                DiamondPrice.text = $"{countDownForOffer.Hours:D2}:{countDownForOffer.Minutes:D2}:{countDownForOffer.Seconds:D2}";
+                // Total hours are shown, so a wait of 1 day 2 h 5 min shows "26:05:00".
+                DiamondPrice.text = $"{(int)countDownForOffer.TotalHours:D2}:{countDownForOffer.Minutes:D2}:{countDownForOffer.Seconds:D2}";
             }
         }
     }

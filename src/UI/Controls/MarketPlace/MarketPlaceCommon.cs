@@ -1,3 +1,4 @@
+using System.Globalization;
 using SellaRo.Assets.Scripts.Client.InGamePurchase;
 using UnityEngine;
 
@@ -34,9 +35,9 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls.MarketPlace
             // USD" fails TryParse and gives 0.
             var price = product.ProductPrice.Substring(firstDigitIndex);
             float priceValue;
-            // TryParse uses the current culture, so a comma used as the decimal separator does not
-            // parse here.
-            var r = float.TryParse(price, out priceValue);
+            // The store's price string has a dot decimal (as IsDigit expects), so it is parsed in
+            // the invariant culture, not the device's.
+            var r = float.TryParse(price, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out priceValue);
             if (r)
             {
                 return priceValue;

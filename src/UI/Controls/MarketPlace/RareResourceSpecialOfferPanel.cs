@@ -114,8 +114,9 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls.MarketPlace
         return;
       }
 
-      // Only the diamond balance is checked, whatever the offer's price type.
-      if (_userSpecialOfferData.Price > ClientUserDataManager.Instance.UserData.InventoryData.Diamond)
+      // The balance of the offer's price type is checked.
+      var inventory = ClientUserDataManager.Instance.UserData.InventoryData;
+      if (_userSpecialOfferData.Price > (_userSpecialOfferData.RequiredPriceType == UserSpecialOfferData.PriceType.Diamond ? inventory.Diamond : inventory.Gold))
       {
         ScreenStack.Instance.PopupNoCloseButton("ErrorMessage.NotEnoughDiamond", "UI.Common.OK");
         return;
@@ -135,9 +136,10 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls.MarketPlace
     //Event Handler
     private void OnSpecialOfferUsed(UseSpecialOfferMessage.ResponseData response)
     {
-      // Logs a fixed diamond sink of 5, not the offer's Price.
+      // Logs the offer's Price as a sink of its currency.
       AnalyticsEventHelper.CurrencyEvent(GlobalCommon.SourceAndSinks.Sink_Shop_RandomRareResource,
-        GlobalCommon.CurrencyType.Diamond, -5);
+        _userSpecialOfferData.RequiredPriceType == UserSpecialOfferData.PriceType.Diamond ? GlobalCommon.CurrencyType.Diamond : GlobalCommon.CurrencyType.Gold,
+        -_userSpecialOfferData.Price);
       
       // The first callback sets up the success screen and writes the server's gold and diamond
       // balances before firing the inventory refresh event. The second callback stores the
@@ -183,19 +185,20 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls.MarketPlace
 
       ButtonBuy.interactable = available && !expired;
 
-      // Once available, the price is always shown with the diamond icon, so a gold offer shown by
-      // Setup switches to the diamond icon on the next frame.
+      // Once available, the price is shown with the icon of its price type, as in Setup.
       if (available)
       {
         DiamondPrice.text = string.Format("{0} {1}",
-          InlineSpritesHelper.SetSizeAndVerticalOffset(InlineSpritesHelper.GetSpriteTag(InlineSpritesHelper.SpriteTag.Diamond), 150, -0.15f),
+          InlineSpritesHelper.SetSizeAndVerticalOffset(InlineSpritesHelper.GetSpriteTag(_userSpecialOfferData.RequiredPriceType == UserSpecialOfferData.PriceType.Diamond
+            ? InlineSpritesHelper.SpriteTag.Diamond
+            : InlineSpritesHelper.SpriteTag.Gold), 150, -0.15f),
           _userSpecialOfferData.Price);
       }
       else
       {
         var timeLeft = _userSpecialOfferData.AvailableFrom - now;
-        // Only Hours is shown, not total hours, so a wait of 1 day 2 hours reads "02:00:00".
-        DiamondPrice.text = string.Format("{0:D2}:{1:D2}:{2:D2}", timeLeft.Hours, timeLeft.Minutes, timeLeft.Seconds);
+        // Total hours are shown, so a wait of 1 day 2 hours reads "26:00:00".
+        DiamondPrice.text = string.Format("{0:D2}:{1:D2}:{2:D2}", (int)timeLeft.TotalHours, timeLeft.Minutes, timeLeft.Seconds);
       }
     }
   }

@@ -69,6 +69,7 @@ namespace Common.Assets.Scripts.Common
         public enum CurrencyType
         {
             Diamond,
+            Gold,
         }
 
         public enum LeaderboardType
