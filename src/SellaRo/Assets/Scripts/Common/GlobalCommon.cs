@@ -68,6 +68,7 @@ namespace Common.Assets.Scripts.Common
         public enum CurrencyType
         {
             Diamond,
+            Gold,
         }
 
         public enum LeaderboardType
