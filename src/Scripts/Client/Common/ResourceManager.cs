@@ -171,7 +171,7 @@ namespace Scripts.Client.Common
             // cache, instead of starting a duplicate load. Like the first load, it calls onSuccess
             // only when the asset was loaded.
             if (PendingLoadAssetNames.Contains(fullAssetName))
-                return PendingAction.CreateNewWithGenericArg("waiting", WaitForPendingLoadAsset, action => { if (onSuccess != null && assetMap[fullAssetName] != null) onSuccess(assetMap[fullAssetName] as T); }, assetBundleName, typeHash, fullAssetName);
+                return PendingAction.CreateNewWithGenericArg("waiting", WaitForPendingLoadAsset, action => { if (onSuccess != null && assetMap[fullAssetName] != null) onSuccess(assetMap[fullAssetName] as T); }, fullAssetName);
 
             // Marked pending before the load runs, so requests made before it completes take the
             // waiting branch above.
@@ -443,7 +443,7 @@ namespace Scripts.Client.Common
         /// Polls once per frame with no timeout. It ends when the first load has finished and
         /// stored its result, which it does on failure too, even if the bundle was unloaded meanwhile.
         /// </summary>
-        static IEnumerator WaitForPendingLoadAsset(string assetBundleName, int typeHash, string fullAssetName)
+        static IEnumerator WaitForPendingLoadAsset(string fullAssetName)
         {
             while (PendingLoadAssetNames.Contains(fullAssetName))
                 yield return null;
