@@ -94,7 +94,7 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls.MarketPlace
             _refreshingSpecialOffers = false;
         }
 
-        private void OnNetworkError(string arg1, string arg2)
+        private void OnNetworkError(string error, string errorDetails)
         {
             // Clearing the flag lets the next Update try again, so a failure that keeps happening
             // is retried on later frames.

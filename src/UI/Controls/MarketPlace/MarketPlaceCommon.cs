@@ -37,8 +37,7 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls.MarketPlace
             float priceValue;
             // The store's price string has a dot decimal (as IsDigit expects), so it is parsed in
             // the invariant culture, not the device's.
-            var r = float.TryParse(price, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out priceValue);
-            if (r)
+            if (float.TryParse(price, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out priceValue))
             {
                 return priceValue;
             }

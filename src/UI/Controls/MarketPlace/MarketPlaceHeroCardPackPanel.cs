@@ -71,32 +71,32 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls.MarketPlace
             Lock.gameObject.SetActive((product as ProductHeroCardPack).Locked);
 
             var cardPack = (product as ProductHeroCardPack).ProductType;
-            // Any other product type leaves the name empty and hands an empty path to the prefab
-            // loader.
-            string sceneName = string.Empty;
+            // Any other product type leaves the path empty and hands it to the prefab loader as
+            // is.
+            string prefabPath = string.Empty;
             switch (cardPack)
             {
                 case PurchaseCommon.ExchangeProductType.CardPackSmall:
-                    sceneName = "Screens/MainScreen/Controls/Shop/3HeroCards";
+                    prefabPath = "Screens/MainScreen/Controls/Shop/3HeroCards";
                     break;
                 case PurchaseCommon.ExchangeProductType.CardPackMedium:
-                    sceneName = "Screens/MainScreen/Controls/Shop/4HeroCards";
+                    prefabPath = "Screens/MainScreen/Controls/Shop/4HeroCards";
                     break;
                 case PurchaseCommon.ExchangeProductType.CardPackLarge:
-                    sceneName = "Screens/MainScreen/Controls/Shop/5HeroCards";
+                    prefabPath = "Screens/MainScreen/Controls/Shop/5HeroCards";
                     break;
                 case PurchaseCommon.ExchangeProductType.CardPackSuper:
-                    sceneName = "Screens/MainScreen/Controls/Shop/6HeroCards";
+                    prefabPath = "Screens/MainScreen/Controls/Shop/6HeroCards";
                     break;
                 case PurchaseCommon.ExchangeProductType.CardPackUltra:
-                    sceneName = "Screens/MainScreen/Controls/Shop/7HeroCards";
+                    prefabPath = "Screens/MainScreen/Controls/Shop/7HeroCards";
                     break;
                 default:
                     break;
             }
             // Each call adds another prefab under HeroCardsParent, and existing children are not
             // removed.
-            var obj = ResourceManager.InstantiateRectTransformPrefab("Menu", sceneName, HeroCardsParent.gameObject, Vector2.zero);
+            var obj = ResourceManager.InstantiateRectTransformPrefab("Menu", prefabPath, HeroCardsParent.gameObject, Vector2.zero);
         }
 
         private void OnLockClicked()

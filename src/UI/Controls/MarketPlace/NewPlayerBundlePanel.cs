@@ -101,8 +101,8 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls.MarketPlace
                 CountdownText.gameObject.SetActive(true);
                 // Hours are the total hours and are not wrapped at 24, so 27 hours 5 minutes 9
                 // seconds shows as "27:05:09".
-                var timeLefStr = string.Format(@"{0}:{1:00}:{2:00}", (int)timeLeft.TotalHours, timeLeft.Minutes, timeLeft.Seconds);
-                CountdownText.Parameters = new object[] {timeLefStr};
+                var timeLeftStr = string.Format(@"{0}:{1:00}:{2:00}", (int)timeLeft.TotalHours, timeLeft.Minutes, timeLeft.Seconds);
+                CountdownText.Parameters = new object[] {timeLeftStr};
                 CountdownText.TextKey = @"UI.NewPlayerBundlePurchaseScreen.OfferEndsIn";
             }
         }
