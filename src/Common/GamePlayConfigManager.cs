@@ -172,8 +172,7 @@ namespace SellaRo.Assets.Scripts.Client.Common
                     levelOrder));
 
             // Total over all waves, e.g. waves of 3, 4 and 2 monsters give 9.
-            var monsterCount = LevelMonsterConfigs[race][levelOrder].Sum(w => w.Count);
-            return monsterCount;
+            return LevelMonsterConfigs[race][levelOrder].Sum(w => w.Count);
         }
 
         /// <summary>

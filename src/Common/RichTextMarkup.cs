@@ -81,10 +81,8 @@ namespace SellaRo.Assets.Scripts.Client.Common
         /// </summary>
         public static string ColorToHex(Color32 color)
         {
-            var hex = color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2")+
+            return color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2")+
                 color.a.ToString("X2");
-
-            return hex;
         }
     }
 }

@@ -127,9 +127,9 @@ namespace SellaRo.Assets.Scripts.Client.Common
         // in debug
         public void ResetTutorialViewedHistory()
         {
-            foreach (var name in System.Enum.GetValues(typeof(TutorialType)))
+            foreach (var type in System.Enum.GetValues(typeof(TutorialType)))
             {
-                PlayerPrefs.SetInt(name.ToString(), 0);
+                PlayerPrefs.SetInt(type.ToString(), 0);
             }
             PlayerPrefs.Save();
         }

@@ -58,10 +58,10 @@ namespace SellaRo.Assets.Scripts.Client.Common.ObjectPooling
 			theObj.transform.SetParent(null);
 			theObj.gameObject.SetActive(true);
 
-			var rPoolObj = theObj.GetComponent<PooledObject>();
+			var pooledObject = theObj.GetComponent<PooledObject>();
 
-			if (rPoolObj != null)
-				rPoolObj.OnCreatedFromPool();
+			if (pooledObject != null)
+				pooledObject.OnCreatedFromPool();
 
 			return theObj;
 		}
@@ -88,9 +88,9 @@ namespace SellaRo.Assets.Scripts.Client.Common.ObjectPooling
 					// Objects are never queued here directly. SetActive(false) fires
 					// PooledObject.OnDisable, which enqueues them.
 					var newObj = Instantiate(_prefab, transform);
-					var rPoolObj = newObj.GetOrAddComponent<PooledObject>();
+					var pooledObject = newObj.GetOrAddComponent<PooledObject>();
 
-					rPoolObj.SetPool(this);
+					pooledObject.SetPool(this);
 
 					newObj.SetActive(false);
 				}

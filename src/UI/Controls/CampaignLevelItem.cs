@@ -4,7 +4,7 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls
 {
     /// <summary>
     /// A level's item on the campaign map, under its CampaignLevelAnchor. Clicking it starts that
-    /// level as its button does; the fight itself is not part of this code.
+    /// level as its button does.
     /// </summary>
     public class CampaignLevelItem : MonoBehaviour
     {

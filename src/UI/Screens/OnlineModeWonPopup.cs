@@ -28,20 +28,20 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens
         }
 
         /// <summary>
-        /// The title scene loads through the loading scene, bringing the GamePlay and InGameHUD
-        /// bundles plus the Menu bundle.
+        /// The title scene loads through the loading scene, which unloads the GamePlay and
+        /// InGameHUD bundles and waits for the Menu bundle.
         /// </summary>
         protected override void OnAfterFadeout()
         {
             base.OnAfterFadeout();
-            string secondSceneName = "TitleScene";
-            string thirdSceneName = "LoadingScene";
-            List<string> thirdSceneAssetBundleNames = new List<string>()
+            string newSceneName = "TitleScene";
+            string loadingSceneName = "LoadingScene";
+            List<string> unloadAssetBundleNames = new List<string>()
             {
                 "GamePlay",
                 "InGameHUD"
             };
-            LevelTransition.LoadLevel(secondSceneName, thirdSceneName, thirdSceneAssetBundleNames, new List<string>() { "Menu" });
+            LevelTransition.LoadLevel(newSceneName, loadingSceneName, unloadAssetBundleNames, new List<string>() { "Menu" });
         }
     }
 }

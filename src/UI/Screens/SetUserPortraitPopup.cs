@@ -61,10 +61,10 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens
             foreach (var kvp in UserPortraitCommon.UserHeroPortraitMap)
             {
                 bool canUse = ClientUserDataManager.Instance.UserData.InventoryHeroes.FirstOrDefault(h => h.OccupationName == kvp.Value.Item1) != null;
-                bool using_ = ClientUserDataManager.Instance.UserData.PortraitId == kvp.Key;
+                bool inUse = ClientUserDataManager.Instance.UserData.PortraitId == kvp.Key;
                 var prefab = ResourceManager.InstantiatePrefab("Menu", "Screens/SetUserPortraitPopup/PortraitControl", PortraitsParent, Vector3.zero, Quaternion.identity);
                 var control = prefab.GetComponent<Controls.UserPortraitControl>();
-                control.Setup(kvp.Key, kvp.Value.Item2, canUse, using_, OnPortraitUsed);
+                control.Setup(kvp.Key, kvp.Value.Item2, canUse, inUse, OnPortraitUsed);
                 _userPortraitControls.Add(control);
             }
             // Monster portraits unlock once campaign race progress has reached the race stored in
@@ -72,10 +72,10 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens
             foreach (var kvp in UserPortraitCommon.MonsterPortraitMap)
             {
                 bool canUse = ClientUserDataManager.Instance.UserData.Campaign.Race >= kvp.Value.Item1;
-                bool using_ = ClientUserDataManager.Instance.UserData.PortraitId == kvp.Key;
+                bool inUse = ClientUserDataManager.Instance.UserData.PortraitId == kvp.Key;
                 var prefab = ResourceManager.InstantiatePrefab("Menu", "Screens/SetUserPortraitPopup/PortraitControl", PortraitsParent, Vector3.zero, Quaternion.identity);
                 var control = prefab.GetComponent<Controls.UserPortraitControl>();
-                control.Setup(kvp.Key, kvp.Value.Item2,  canUse, using_, OnPortraitUsed);
+                control.Setup(kvp.Key, kvp.Value.Item2,  canUse, inUse, OnPortraitUsed);
                 _userPortraitControls.Add(control);
             }
         }

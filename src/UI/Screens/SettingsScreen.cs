@@ -120,7 +120,7 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens
         /// <summary>
         /// Only the flag needs updating here; the localized texts refresh themselves.
         /// </summary>
-        private void OnLanguageChanged (LanguageManager thislanguagemanager)
+        private void OnLanguageChanged (LanguageManager languageManager)
         {
             var language = GetPlayerLanguagePreference();
             Flag.sprite = ResourceManager.LoadAsset<Sprite>("Menu", string.Format("Common/Textures/Flags/{0}", language));

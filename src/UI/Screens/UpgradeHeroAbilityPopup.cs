@@ -92,7 +92,7 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens {
                     Debug.LogError(response.ErrorMessage);
                     ScreenStack.Instance.PopupNoCloseButton("ErrorMessage.UpgradeAbilityFailed", "UI.Common.OK");
                 }
-            }, (s, s1) => {
+            }, (error, errorDetails) => {
                 CanEscape = true;
                 NetworkProblemIcon.Create("Menu", "Common/Controls/NetworkProblemIcon");
             });

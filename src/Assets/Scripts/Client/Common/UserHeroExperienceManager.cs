@@ -96,10 +96,10 @@ namespace Assets.Scripts.Client.Common
                 var valueTable = new Dictionary<int, int>();
                 for (int j = 0; j < valueTableCount; ++j)
                 {
-                    int resourceId = reader.ReadInt32();
-                    int count2 = reader.ReadInt32();
+                    int level = reader.ReadInt32();
+                    int exp = reader.ReadInt32();
                     // A duplicate level key within a tier throws on Add.
-                    valueTable.Add(resourceId, count2);
+                    valueTable.Add(level, exp);
                 }
 
                 UserHeroExpTable.Add(key, valueTable);

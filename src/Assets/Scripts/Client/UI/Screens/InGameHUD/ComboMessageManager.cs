@@ -40,20 +40,20 @@ namespace Assets.Scripts.Client.UI.Screens.InGameHUD
 
         private void OnElementShardCaptured(GemElement element, int column, int row)
         {
-            Vector3 canvasPos = GamePlayContext.Instance.GemBoard.GetWorldPosition(new GemLocation(column, row));
-            Vector3 viewPortPoint = GamePlayContext.Instance.GamePlayMainCamera.WorldToViewportPoint(canvasPos);
+            Vector3 worldPos = GamePlayContext.Instance.GemBoard.GetWorldPosition(new GemLocation(column, row));
+            Vector3 viewPortPoint = GamePlayContext.Instance.GamePlayMainCamera.WorldToViewportPoint(worldPos);
             Canvas myCanvas = GetComponent<Canvas>();
             // Viewport coordinates run 0 to 1; multiplying by the pixel size and dividing by the
             // scale factor gives canvas units. With a 1920 px wide canvas at scale 2, viewport x
             // 0.5 becomes 480.
-            Vector2 viewPortPos = new Vector2(viewPortPoint.x * myCanvas.pixelRect.width / myCanvas.scaleFactor,
+            Vector2 canvasPos = new Vector2(viewPortPoint.x * myCanvas.pixelRect.width / myCanvas.scaleFactor,
                 viewPortPoint.y * myCanvas.pixelRect.height / myCanvas.scaleFactor);
 
             var shardMessageObj = ResourceManager.InstantiateRectTransformPrefab(
                 "GamePlay",
                 "Common/Prefabs/ElementShardMessage",
                 gameObject,
-                new Vector2(viewPortPos.x, viewPortPos.y));
+                new Vector2(canvasPos.x, canvasPos.y));
 
             var shardImage = shardMessageObj.GetComponentInChildren<Image>();
             Sprite[] sprites = ResourceManager.LoadSubAssets<Sprite>(
@@ -67,7 +67,7 @@ namespace Assets.Scripts.Client.UI.Screens.InGameHUD
             // over 0.3 s.
             Vector3[] path = new Vector3[] 
             {
-                new Vector3(viewPortPos.x, viewPortPos.y),
+                new Vector3(canvasPos.x, canvasPos.y),
                 new Vector3(myCanvas.pixelRect.width / myCanvas.scaleFactor / 2, myCanvas.pixelRect.height / myCanvas.scaleFactor / 2),
             };
 
@@ -82,17 +82,17 @@ namespace Assets.Scripts.Client.UI.Screens.InGameHUD
                 return;
             }
 
-            Vector3 canvasPos = GamePlayContext.Instance.GemBoard.GetWorldPosition(location);
-            Vector3 viewPortPoint = GamePlayContext.Instance.GamePlayMainCamera.WorldToViewportPoint(canvasPos);
+            Vector3 worldPos = GamePlayContext.Instance.GemBoard.GetWorldPosition(location);
+            Vector3 viewPortPoint = GamePlayContext.Instance.GamePlayMainCamera.WorldToViewportPoint(worldPos);
             Canvas myCanvas = GetComponent<Canvas>();
-            Vector2 viewPortPos = new Vector2(viewPortPoint.x * myCanvas.pixelRect.width / myCanvas.scaleFactor,
+            Vector2 canvasPos = new Vector2(viewPortPoint.x * myCanvas.pixelRect.width / myCanvas.scaleFactor,
                 viewPortPoint.y * myCanvas.pixelRect.height / myCanvas.scaleFactor);
             
             var comboMessageObj = ResourceManager.InstantiateRectTransformPrefab(
                 "GamePlay",
                 "Common/Prefabs/ComboMessage",
                 gameObject,
-                new Vector2(viewPortPos.x, viewPortPos.y));
+                new Vector2(canvasPos.x, canvasPos.y));
             var comboRectTrans = comboMessageObj.GetComponent<RectTransform>();
             // Scale grows 10% per combo and is capped at 2. For example, combo 3 gives 1.331, and
             // from combo 8 (1.1^8 ≈ 2.14) it stays at 2.
