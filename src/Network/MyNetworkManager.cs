@@ -3,8 +3,7 @@ using UnityEngine;
 namespace SellaRo.Assets.Scripts.Client.Network
 {
     /// <summary>
-    /// The host of an online fight. The fight's networking is not in this code, so the manager
-    /// only keeps whether its host runs.
+    /// The host of an online fight. The manager only keeps whether its host runs.
     /// </summary>
     public class MyNetworkManager : MonoBehaviour
     {

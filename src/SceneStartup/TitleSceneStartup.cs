@@ -56,7 +56,7 @@ namespace SellaRo.Assets.Scripts.Client.SceneStartup
         /// <summary>Instantiates the object's prefab from Resources/Persistent and keeps it across scene loads.</summary>
         private static T Create<T>() where T : Component
         {
-            var instance = (GameObject)Instantiate(Resources.Load<GameObject>("Persistent/" + typeof(T).Name));
+            var instance = Instantiate(Resources.Load<GameObject>("Persistent/" + typeof(T).Name));
             instance.name = typeof(T).Name;
             DontDestroyOnLoad(instance);
             return instance.GetComponent<T>();

@@ -44,8 +44,8 @@ namespace UnityEngine
                 var t = parts.Length == 1 ? root.transform : root.transform.Find(string.Join("/", parts.Skip(1)));
                 if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
             }
-            foreach (var c in EngineLoop.AllObjects())
-                if (c.name == name && c.activeInHierarchy) return c;
+            foreach (var go in EngineLoop.AllObjects())
+                if (go.name == name && go.activeInHierarchy) return go;
             return null;
         }
 
@@ -199,8 +199,7 @@ namespace UnityEngine
 
         public static GameObject Create(string name)
         {
-            var go = new GameObject(name) { IsPlaceholder = true };
-            return go;
+            return new GameObject(name) { IsPlaceholder = true };
         }
 
         internal static bool CanAdd(Type type) => typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(Transform) && type != typeof(RectTransform);

@@ -45,9 +45,9 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens
 
             // Everything before this index in the store price string is kept as the currency
             // prefix for the old price.
-            var decimalPosition = MarketPlaceCommon.GetFirstDigitIndex(Product.ProductPrice);
+            var firstDigitIndex = MarketPlaceCommon.GetFirstDigitIndex(Product.ProductPrice);
             // With no index found there is no prefix to reuse, so the old price is left blank.
-            if (decimalPosition == -1)
+            if (firstDigitIndex == -1)
             {
                 _oldPriceText.Text.text = string.Empty;
             }
@@ -59,7 +59,7 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens
                 var displayPrice = Mathf.Floor(price * OriginalValue) + 0.99F;
                 _oldPriceText.Parameters = new object[]
                 {
-                    $"{Product.ProductPrice.Substring(0, decimalPosition)}{displayPrice:F2}"
+                    $"{Product.ProductPrice.Substring(0, firstDigitIndex)}{displayPrice:F2}"
                 };
                 _oldPriceText.TextKey = "UI.Common.OldPrice";
             }

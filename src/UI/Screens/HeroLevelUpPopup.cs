@@ -56,9 +56,9 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens
         /// Asks the server to level the hero up, or to move it up a tier; once it has, the hero
         /// takes the level and tier the server holds and onUpgraded runs. A refusal is logged.
         /// </summary>
-        public static void Upgrade(UserHeroData hero, bool tier, Action onUpgraded)
+        public static void Upgrade(UserHeroData hero, bool upgradeTier, Action onUpgraded)
         {
-            var request = new UpgradeHeroMessage(new UpgradeHeroMessage.RequestData {UserId = ClientUserDataManager.Instance.UserData.UserId, HeroId = hero.HeroId, UpgradeTier = tier});
+            var request = new UpgradeHeroMessage(new UpgradeHeroMessage.RequestData {UserId = ClientUserDataManager.Instance.UserData.UserId, HeroId = hero.HeroId, UpgradeTier = upgradeTier});
             LoadingCircle.Create("Menu", "Common/Controls/LoadingCircle", HttpMessageManager.SendHttpMessage(request, response =>
             {
                 if (!response.Result)
@@ -77,7 +77,7 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens
     /// <summary>
     /// Asks to move a hero up a tier, by MainScreen's rule: never from Brass or Legendary, and at
     /// HeroTierUpLevelMap's level for its tier. Tier Up, shown only then, moves it to the next tier;
-    /// RequiredHeroLevelText shows that level, or "not available" at the highest tier.
+    /// RequiredHeroLevelText shows that level, or "not available" for Brass and Legendary.
     /// </summary>
     public class HeroTierUpPopup : BasicControls.EscapableScreen
     {
@@ -94,9 +94,9 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens
 
         private void Start()
         {
-            var highestTier = Hero.Tier == HeroTier.Brass || Hero.Tier == HeroTier.Legendary;
-            RequiredHeroLevelText.text = highestTier ? LanguageManager.Instance.GetTextValue("UI.Common.NotAvailable") : HeroConstants.HeroTierUpLevelMap[Hero.Tier].ToString();
-            ButtonTierUp.gameObject.SetActive(!highestTier && Hero.HeroLevel >= HeroConstants.HeroTierUpLevelMap[Hero.Tier]);
+            var tierUpNotAvailable = Hero.Tier == HeroTier.Brass || Hero.Tier == HeroTier.Legendary;
+            RequiredHeroLevelText.text = tierUpNotAvailable ? LanguageManager.Instance.GetTextValue("UI.Common.NotAvailable") : HeroConstants.HeroTierUpLevelMap[Hero.Tier].ToString();
+            ButtonTierUp.gameObject.SetActive(!tierUpNotAvailable && Hero.HeroLevel >= HeroConstants.HeroTierUpLevelMap[Hero.Tier]);
             ButtonClose.onClick.AddListener(() => ScreenStack.Instance.RemoveScreen(this));
             ButtonTierUp.onClick.AddListener(() => HeroLevelUpPopup.Upgrade(Hero, true, () => ScreenStack.Instance.RemoveScreen(this)));
         }

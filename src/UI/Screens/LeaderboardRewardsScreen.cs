@@ -2,7 +2,6 @@ using SellaRo.Assets.Scripts.Client.UI.BasicControls;
 using SellaRo.Assets.Scripts.Client.UI.Controls.Leaderboard;
 using static SellaRo.Assets.Scripts.Common.LeaderboardRewards;
 using Scripts.Client.UI.BasicControls;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -29,7 +28,7 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens
         public void Setup()
         {
             // Tiers are listed in enum order, and tiers missing from RewardTable get no panel.
-            foreach (var tier in ((LeaderboardRewardTier[]) System.Enum.GetValues(typeof (LeaderboardRewardTier))).Cast<LeaderboardRewardTier>())
+            foreach (var tier in (LeaderboardRewardTier[]) System.Enum.GetValues(typeof (LeaderboardRewardTier)))
             {
                 if (RewardTable.ContainsKey(tier))
                 {

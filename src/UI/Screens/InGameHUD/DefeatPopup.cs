@@ -43,7 +43,7 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens.InGameHUD
             ButtonGoToShop.interactable = false;
             // The startup panel index picks which main menu panel opens after the scene load, with
             // 0 for the default and 2 for the shop.
-            Screens.MainScreen.StartupPanelIndex = 2;
+            Screens.MainScreen.StartupPanelIndex = (int)Screens.MainScreen.SubPanelTypes.Shop;
             BackToMenu();
         }
 

@@ -25,7 +25,7 @@ using Object = UnityEngine.Object;
 namespace Game.Tests
 {
     [Collection("Engine")]
-    public class HelperJobsTests : EngineTest
+    public class HelperComponentTests : EngineTest
     {
         static void PressBack()
         {
