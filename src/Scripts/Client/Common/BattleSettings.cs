@@ -1,8 +1,8 @@
 namespace Scripts.Client.Common
 {
     /// <summary>
-    /// The gem board's settings, initialized at startup. The gem board that reads them is not part
-    /// of this code, so there is nothing to load.
+    /// The gem board's settings, initialized at startup. Nothing reads them, so there is nothing
+    /// to load.
     /// </summary>
     public static class GemBoardSettings
     {
@@ -12,8 +12,8 @@ namespace Scripts.Client.Common
     }
 
     /// <summary>
-    /// The battle's settings, initialized at startup. The battle that reads them is not part of this
-    /// code, so there is nothing to load.
+    /// The battle's settings, initialized at startup. Nothing reads them, so there is nothing to
+    /// load.
     /// </summary>
     public static class BattleSettings
     {

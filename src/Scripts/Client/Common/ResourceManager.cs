@@ -72,7 +72,7 @@ namespace Scripts.Client.Common
         /// </summary>
         private static IEnumerator DoInitialize(ResourceManager resourceManager)
         {
-            var wait = (float) 0;
+            var wait = 0f;
             while (wait < MaxWaitForRemoteSettingsUpdated && !MyRemoteSettings.Updated)
             {
                 wait += Time.deltaTime;
