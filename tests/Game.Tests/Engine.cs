@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 
 namespace Game.Tests
@@ -12,6 +14,17 @@ namespace Game.Tests
             EngineLoop.Reset();
             PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
         }
+
+        protected static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint) listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        protected static string LocalUrl(int port) => "http://127.0.0.1:" + port + "/Handlers/";
 
         public virtual void Dispose()
         {

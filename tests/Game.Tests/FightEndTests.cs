@@ -60,12 +60,6 @@ namespace Game.Tests
             return context;
         }
 
-        static T Push<T>(string path) where T : ScreenLogic
-        {
-            ScreenStack.Instance.StartCoroutine(ScreenStack.Instance.PushScreenNew<T>(path));
-            return WaitFor<T>();
-        }
-
         [Fact]
         public void VictoryReportsTheFightShowsTheRewardsAndGoesBackThroughTheTitleSceneToMainScreen()
         {

@@ -37,17 +37,6 @@ namespace Game.Tests
             base.Dispose();
         }
 
-        static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint) listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
-        static string LocalUrl(int port) => "http://127.0.0.1:" + port + "/Handlers/";
-
         void PointServerUrlAt(string url)
         {
             File.WriteAllText(_settingsFile, "{\"ServerUrl\": \"" + url + "\"}");

@@ -204,8 +204,7 @@ namespace Game.Tests
                 Assert.True(EngineLoop.RunUntil(() => Me.UserId != first, 20));
                 Assert.Equal("second-account", _server.Users[Me.UserId].PlatformSpecificUserId);
 
-                ScreenStack.Instance.StartCoroutine(ScreenStack.Instance.PushScreenNew<SettingsScreen>("Screens/SettingsScreen/Screen"));
-                SignInToGooglePlay(WaitFor<SettingsScreen>(), "local-test-user");
+                SignInToGooglePlay(Push<SettingsScreen>("Screens/SettingsScreen/Screen"), "local-test-user");
                 var popup = WaitFor<Popup>();
                 Assert.Equal("ErrorMessage.YouCanSwitchAccountLater", popup.Contents);
                 popup.ButtonClose.onClick.Invoke();
@@ -310,8 +309,7 @@ namespace Game.Tests
         public void FeedbackIsSentAndThanked()
         {
             LaunchToMainScreen();
-            ScreenStack.Instance.StartCoroutine(ScreenStack.Instance.PushScreenNew<FeedbackScreen>("Screens/FeedbackScreen/Screen"));
-            var feedback = WaitFor<FeedbackScreen>();
+            var feedback = Push<FeedbackScreen>("Screens/FeedbackScreen/Screen");
             feedback.TextInput.text = "Nice game";
             feedback.ButtonSubmit.onClick.Invoke();
             WaitFor<Popup>().ButtonClose.onClick.Invoke();

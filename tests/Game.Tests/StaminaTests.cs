@@ -26,12 +26,6 @@ namespace Game.Tests
 
         static Button LevelButton(MainScreen main, int order) => ButtonOf(main.GetSubPanel<CampaignPanel>(0), "Level " + order);
 
-        static T Push<T>(string path, Action<T> setup = null) where T : ScreenLogic
-        {
-            ScreenStack.Instance.StartCoroutine(ScreenStack.Instance.PushScreenNew(path, setup));
-            return WaitFor<T>();
-        }
-
         [Fact]
         public void SpendingFromFullStartsTheCountdownWhichRefillsOneAtATimeAlsoWhilePaused()
         {

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Assets.Scripts.Client.Audio;
 using Assets.Scripts.Client.Common.User;
 using SellaRo.Assets.Scripts.Client.Common;
@@ -28,10 +26,7 @@ namespace Game.Tests
 
         protected GameTest()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            _url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/Handlers/";
-            listener.Stop();
+            _url = LocalUrl(FreePort());
             File.WriteAllText(_settingsFile, "{\"ServerUrl\": \"" + _url + "\", \"Url_EULA\": \"https://eula.test/\"}");
             RemoteSettings.FilePath = _settingsFile;
             StartupScreen.PlatformSpecificUserId = string.Empty;
@@ -63,6 +58,12 @@ namespace Game.Tests
             Assert.True(EngineLoop.RunUntil(() => Find<T>() != null, 20), typeof(T).Name + " did not show");
             EngineLoop.Step();
             return Find<T>();
+        }
+
+        protected static T Push<T>(string path, Action<T> setup = null) where T : ScreenLogic
+        {
+            ScreenStack.Instance.StartCoroutine(ScreenStack.Instance.PushScreenNew(path, setup));
+            return WaitFor<T>();
         }
 
         protected static Button ButtonOf(Component screen, string name) =>

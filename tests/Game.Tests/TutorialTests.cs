@@ -82,8 +82,7 @@ namespace Game.Tests
             Tutorials.DisplayTutorial(Type.TutorialFormationUnlocked_UseGuide);
             Assert.True(EngineLoop.RunUntil(() => Tutorials.TheShowingTutorial != null, 5));
             var tutorial = (TutorialOneScreen)Tutorials.TheShowingTutorial;
-            ScreenStack.Instance.StartCoroutine(ScreenStack.Instance.PushScreenNew<SettingsScreen>("Screens/SettingsScreen/Screen"));
-            var settings = WaitFor<SettingsScreen>();
+            var settings = Push<SettingsScreen>("Screens/SettingsScreen/Screen");
             EngineLoop.Run(1);
 
             Input.PressKey(KeyCode.Escape);
