@@ -29,9 +29,10 @@ namespace GameServer
                 return;
             var board = App42ClientManager.GetLeaderboardName(type);
             var userName = App42Common.GetUserName(userId);
+            var key = board + "/" + userName;
             double total;
-            _leaderboardTotals.TryGetValue(board + "/" + userName, out total);
-            _leaderboardTotals[board + "/" + userName] = total += amount;
+            _leaderboardTotals.TryGetValue(key, out total);
+            _leaderboardTotals[key] = total += amount;
             new ScoreBoardService().SaveUserScore(board, userName, total, new App42CallbackItemBase(null, null));
         }
     }

@@ -62,8 +62,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (var req in type.GetCustomAttributes<RequireComponent>(true))
-                foreach (var r in new[] { req.m_Type0 })
-                    if (r != null && !r.IsAbstract && GetComponent(r) == null) AddComponent(r);
+                if (req.m_Type0 != null && !req.m_Type0.IsAbstract && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             c.name = name;
             c.gameObject = this;
