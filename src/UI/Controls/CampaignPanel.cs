@@ -95,8 +95,8 @@ namespace SellaRo.Assets.Scripts.Client.UI.Controls
                 StartCoroutine(ScreenStack.Instance.PushScreenNew<NoStaminaPopup>("Screens/NoStaminaPopup/Screen", popup =>
                 {
                     popup.ExchangeSmallStaminaRefillClicked = () => LoadingCircle.Create("Menu", "Common/Controls/LoadingCircle",
-                        MainScreen.Instance.GetSubPanel<OnlineShopPanel>((int) MainScreen.SubPanelTypes.Shop).ExchangeDiamondForProduct(PurchaseCommon.ExchangeProductType.SmallStaminaRefill));
-                    popup.GoToShopClicked = () => OpenShop(MainScreen.Instance.GetSubPanel<OnlineShopPanel>((int) MainScreen.SubPanelTypes.Shop).DiamondPackToggle);
+                        MainScreen.Instance.GetSubPanel<OnlineShopPanel>(MainScreen.SubPanelTypes.Shop).ExchangeDiamondForProduct(PurchaseCommon.ExchangeProductType.SmallStaminaRefill));
+                    popup.GoToShopClicked = () => OpenShop(MainScreen.Instance.GetSubPanel<OnlineShopPanel>(MainScreen.SubPanelTypes.Shop).DiamondPackToggle);
                     popup.PurchaseDoubleStaminaClicked = product =>
                         LoadingCircle.Create("Menu", "Common/Controls/LoadingCircle", OnlineShopPanel.BuyRealMoneyProduct(product));
                 }));

@@ -134,9 +134,9 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens
             ButtonMaterials.onClick.AddListener(OpenMaterialsScreen);
             // The shop tab is chosen before the move, so the shop panel opens on the right tab.
             // This assumes SubPanels[2] is an OnlineShopPanel, or GetSubPanel returns null.
-            ButtonGetMoreStamina.onClick.AddListener(() => { GetSubPanel<OnlineShopPanel>((int)SubPanelTypes.Shop).ResourcesToggle.isOn = true; NavigateToPanel((int)SubPanelTypes.Shop); });
-            ButtonGetMoreGold.onClick.AddListener(() => { GetSubPanel<OnlineShopPanel>((int)SubPanelTypes.Shop).ResourcesToggle.isOn = true; NavigateToPanel((int)SubPanelTypes.Shop); });
-            ButtonGetMoreDiamond.onClick.AddListener(() => { GetSubPanel<OnlineShopPanel>((int)SubPanelTypes.Shop).DiamondPackToggle.isOn = true; NavigateToPanel((int)SubPanelTypes.Shop); });
+            ButtonGetMoreStamina.onClick.AddListener(() => { GetSubPanel<OnlineShopPanel>(SubPanelTypes.Shop).ResourcesToggle.isOn = true; NavigateToPanel((int)SubPanelTypes.Shop); });
+            ButtonGetMoreGold.onClick.AddListener(() => { GetSubPanel<OnlineShopPanel>(SubPanelTypes.Shop).ResourcesToggle.isOn = true; NavigateToPanel((int)SubPanelTypes.Shop); });
+            ButtonGetMoreDiamond.onClick.AddListener(() => { GetSubPanel<OnlineShopPanel>(SubPanelTypes.Shop).DiamondPackToggle.isOn = true; NavigateToPanel((int)SubPanelTypes.Shop); });
 
             HorizontalScrollView.StartMovingToItem += OnStartMovingToItem;
             HorizontalScrollView.FinishMovingToItem += OnFinishMovingToItem;

@@ -97,7 +97,7 @@ namespace SellaRo.Assets.Scripts.Client.UI.Screens {
             // The screen is removed before switching, and choosing the area the map already shows
             // only closes it without calling SwitchToArea.
             ScreenStack.Instance.RemoveScreen(this);
-            var campaignPanel = MainScreen.Instance.GetSubPanel<CampaignPanel>((int) MainScreen.SubPanelTypes.Campaign);
+            var campaignPanel = MainScreen.Instance.GetSubPanel<CampaignPanel>(MainScreen.SubPanelTypes.Campaign);
             if (AreaScrollView.CurrentItemIndex != (int) campaignPanel.CurrentArea) {
                 campaignPanel.SwitchToArea((CampaignRace)AreaScrollView.CurrentItemIndex, CampaignPanel.StartUpPosition.Bottom);
             }
